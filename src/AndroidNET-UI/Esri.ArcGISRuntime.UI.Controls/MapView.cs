@@ -8,10 +8,7 @@ using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Internal;
 using Esri.ArcGISRuntime.Location;
 using Esri.ArcGISRuntime.Mapping;
-using Esri.ArcGISRuntime.Portal;
-using Esri.ArcGISRuntime.Rasters;
-using RuntimeCoreNet;
-using RuntimeCoreNet.GeneratedWrappers;
+using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -454,7 +451,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
 			// Turn the magnifier on.
 			CoreReference.MagnifierEnabled = CurrentInteractionOptions.IsMagnifierEnabled;
 			if (CurrentInteractionOptions.IsMagnifierEnabled && CurrentInteractionOptions.IsEnabled
-				&& device != null && device.Type == DeviceType.Mouse)
+				&& device != null && device.Type == PointerDeviceType.Mouse)
 			{
 				_isMagnifierVisible = true;
 				var allowPan = CurrentInteractionOptions.AllowMagnifierToPan && CurrentInteractionOptions.CanPan;

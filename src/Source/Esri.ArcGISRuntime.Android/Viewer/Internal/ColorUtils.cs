@@ -1,4 +1,4 @@
-using RuntimeCoreNet.GeneratedWrappers;
+using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
 using System;
 using System.Drawing;
 

@@ -1681,6 +1681,12 @@ namespace Esri.ArcGISRuntime.UI.Controls
             return new PointF((float)corePoint.X, (float)corePoint.Y);
         }
 
+        internal RuntimeCoreNet.GeneratedWrappers.CoreCoordinate2D GetCenterOfView()
+        {
+            var size = GetCoreViewSize();
+            return TransformToDrawSurface((size.Width + _viewInsetsLeft - _viewInsetsRight) / 2d, (size.Height + _viewInsetsTop - _viewInsetsBottom) / 2d);
+        }
+
         #endregion //Identify
 
         #region User Interaction Events
@@ -1988,7 +1994,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
         {
             get
             {
-                return _coreReference.DrawStatus;
+                return (Esri.ArcGISRuntime.UI.DrawStatus)_coreReference.DrawStatus;
             }
         }
         #endregion //DrawStatus

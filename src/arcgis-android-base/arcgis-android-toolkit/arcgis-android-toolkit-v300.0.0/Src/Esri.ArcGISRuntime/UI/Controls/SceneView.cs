@@ -16,7 +16,7 @@ using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Internal;
 using Esri.ArcGISRuntime.Mapping;
 using Esri.ArcGISRuntime.UI.GeoAnalysis;
-using RuntimeCoreNet.GeneratedWrappers;
+using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
 using Color = System.Drawing.Color;
 using PointF = Android.Graphics.PointF;
 using Size = System.Drawing.Size;
@@ -908,7 +908,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
         {
             get
             {
-                return CoreReference.AmbientLightColor.FromCoreToColor();
+                return ColorUtils.FromCoreToPlatformColor(CoreReference.AmbientLightColor);
             }
             set
             {
@@ -1013,8 +1013,8 @@ namespace Esri.ArcGISRuntime.UI.Controls
             if (screenPoint == null)
                 throw new ArgumentNullException("screenPoint");
 
-            var result = await CoreReference.ScreenToLocationAsync(TransformToDrawSurface(screenPoint)).AsTask().ConfigureAwait(false);
-            return result as MapPoint;
+            var result = await CoreReference.ScreenToLocationAsync(TransformToDrawSurface(screenPoint)).AsTask<CorePoint>().ConfigureAwait(false);
+            return MapPoint.CreateFromCore(result);
         }
 
         /// <summary>Sets the field of view angle in degrees for the scene view.</summary>

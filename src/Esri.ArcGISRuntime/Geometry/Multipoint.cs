@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Linq;
+using Esri.ArcGISRuntime.Internal;
+using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
+
+namespace Esri.ArcGISRuntime.Geometry
+{
+    /// <summary>
+    /// An ordered collection of points.
+    /// </summary>
+    public class Multipoint : Geometry
+    {
+        /// <summary>
+        /// Creates a multipoint of <paramref name="points"/>.
+        /// </summary>
+        public Multipoint(IEnumerable<MapPoint> points, SpatialReference spatialReference)
+            : base(new CoreMultipoint(ToCoreParts(points, spatialReference)[0], spatialReference?.CoreSpatialReference))
+        {
+            WrapperCache.Register(CoreGeometry, this);
+        }
+
+        private Multipoint(CoreMultipoint core)
+            : base(core)
+        {
+        }
+
+        /// <summary>
+        /// Gets the points.
+        /// </summary>
+        public IReadOnlyList<MapPoint> Points => ((CoreMultipoint)CoreGeometry).Points.Select(MapPoint.CreateFromCore).ToList();
+
+        internal static Multipoint CreateFromCore(CoreMultipoint core)
+        {
+            return WrapperCache.GetOrCreate(core, () => new Multipoint(core));
+        }
+    }
+}

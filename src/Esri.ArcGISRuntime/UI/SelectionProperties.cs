@@ -1,0 +1,33 @@
+using System.Drawing;
+using Esri.ArcGISRuntime.Internal;
+using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
+
+namespace Esri.ArcGISRuntime.UI
+{
+    /// <summary>
+    /// How selected elements are shown in a view.
+    /// </summary>
+    public sealed class SelectionProperties
+    {
+        private SelectionProperties(CoreSelectionProperties coreSelectionProperties)
+        {
+            CoreSelectionProperties = coreSelectionProperties;
+        }
+
+        internal CoreSelectionProperties CoreSelectionProperties { get; }
+
+        /// <summary>
+        /// Gets or sets the color of the selection outline.
+        /// </summary>
+        public Color Color
+        {
+            get { return CoreSelectionProperties.Color.FromCoreToColor(); }
+            set { CoreSelectionProperties.Color = value.FromColorToCore(); }
+        }
+
+        internal static SelectionProperties CreateFromCore(CoreSelectionProperties core)
+        {
+            return WrapperCache.GetOrCreate(core, () => new SelectionProperties(core));
+        }
+    }
+}

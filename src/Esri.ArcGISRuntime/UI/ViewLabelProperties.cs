@@ -1,0 +1,32 @@
+using Esri.ArcGISRuntime.Internal;
+using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
+
+namespace Esri.ArcGISRuntime.UI
+{
+    /// <summary>
+    /// How labels are shown in a view.
+    /// </summary>
+    public sealed class ViewLabelProperties
+    {
+        private ViewLabelProperties(CoreViewLabelProperties coreViewLabelProperties)
+        {
+            CoreViewLabelProperties = coreViewLabelProperties;
+        }
+
+        internal CoreViewLabelProperties CoreViewLabelProperties { get; }
+
+        /// <summary>
+        /// Gets or sets whether labels fade in and out when they appear and disappear.
+        /// </summary>
+        public bool AnimationEnabled
+        {
+            get { return CoreViewLabelProperties.AnimationEnabled; }
+            set { CoreViewLabelProperties.AnimationEnabled = value; }
+        }
+
+        internal static ViewLabelProperties CreateFromCore(CoreViewLabelProperties core)
+        {
+            return WrapperCache.GetOrCreate(core, () => new ViewLabelProperties(core));
+        }
+    }
+}

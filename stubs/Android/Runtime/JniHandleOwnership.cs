@@ -1,0 +1,12 @@
+// Stand-in for the Android host API (Mono.Android): ownership of a JNI handle given to a constructor.
+namespace Android.Runtime;
+
+/// <summary>How a JNI handle passed to an activation constructor is owned.</summary>
+public enum JniHandleOwnership
+{
+    /// <summary>The handle is not owned.</summary>
+    DoNotTransfer = 0,
+
+    /// <summary>The handle is a local reference that is transferred.</summary>
+    TransferLocalRef = 1,
+}

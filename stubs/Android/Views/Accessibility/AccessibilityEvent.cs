@@ -1,0 +1,11 @@
+// Stand-in for the Android host API (Mono.Android): an accessibility event (only named as a type).
+namespace Android.Views.Accessibility;
+
+/// <summary>An accessibility event.</summary>
+public class AccessibilityEvent : Java.Lang.Object
+{
+    /// <summary>Creates the event.</summary>
+    public AccessibilityEvent()
+    {
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Android host API (Mono.Android): a display whose density the host sets.
+using Android.Util;
+
+namespace Android.Views;
+
+/// <summary>A display.</summary>
+public class Display : Java.Lang.Object
+{
+    internal Display()
+    {
+    }
+
+    /// <summary>Fills <paramref name="outMetrics"/>: density from <see cref="DisplayMetrics.HostDensity"/>, dpi 160 * density.</summary>
+    public void GetMetrics(DisplayMetrics outMetrics)
+    {
+        float density = DisplayMetrics.HostDensity;
+        outMetrics.Density = density;
+        outMetrics.DensityDpi = (int)System.Math.Round(160 * density);
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the native map engine's generated wrapper: a bookmark.
+
+namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
+{
+    /// <summary>A named viewpoint.</summary>
+    public class CoreBookmark
+    {
+        /// <summary>Creates the bookmark.</summary>
+        public CoreBookmark(string name, CoreViewpoint viewpoint)
+        {
+            Name = name;
+            Viewpoint = viewpoint;
+        }
+
+        /// <summary>Gets the name.</summary>
+        public string Name { get; }
+
+        /// <summary>Gets the viewpoint.</summary>
+        public CoreViewpoint Viewpoint { get; }
+    }
+}

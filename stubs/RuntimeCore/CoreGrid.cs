@@ -1,0 +1,11 @@
+// Stand-in for the native map engine's generated wrapper: a map view's coordinate grid.
+
+namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
+{
+    /// <summary>A coordinate grid drawn over a map.</summary>
+    public class CoreGrid
+    {
+        /// <summary>Gets or sets whether the grid is drawn.</summary>
+        public bool IsVisible { get; set; } = true;
+    }
+}
