@@ -146,7 +146,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Returns whether the view has a non-zero size.</summary>
         public bool HasValidSize() => Width > 0 && Height > 0;
 
-        /// <summary>Draws a frame (unless paused): raises DrawStatusChanged InProgress, then Completed.</summary>
+        /// <summary>Draws a frame (unless paused); the draw status is InProgress until the next pulse (raises DrawStatusChanged).</summary>
         public void Draw(CoreDevice device)
         {
             if (_paused || IsDisposed)
@@ -156,18 +156,16 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
 
             OnSizeOrDraw();
             SyncLayers();
-            DrawStatus = CoreDrawStatus.InProgress;
-            _drawStatusChanged?.DrawStatusChanged(CoreDrawStatus.InProgress);
+            SetDrawStatus(CoreDrawStatus.InProgress);
             Interlocked.Increment(ref _frameCount);
-            DrawStatus = CoreDrawStatus.Completed;
-            _drawStatusChanged?.DrawStatusChanged(CoreDrawStatus.Completed);
         }
 
-        /// <summary>Lets the engine do its work between frames (it notices layers added to the map or scene).</summary>
+        /// <summary>Lets the engine do its work between frames (it notices layers added to the map or scene, completes the drawing).</summary>
         public void Pulse()
         {
             Interlocked.Increment(ref _pulseCount);
             SyncLayers();
+            SetDrawStatus(CoreDrawStatus.Completed);
         }
 
         /// <summary>Pauses drawing.</summary>
@@ -385,6 +383,15 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
                 catch (ArgumentException)
                 {
                 }
+            }
+        }
+
+        private void SetDrawStatus(CoreDrawStatus status)
+        {
+            if (DrawStatus != status)
+            {
+                DrawStatus = status;
+                _drawStatusChanged?.DrawStatusChanged(status);
             }
         }
 

@@ -7,8 +7,9 @@ using Esri.ArcGISRuntime.UI;
 namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
 {
     /// <summary>
-    /// A 2D view of a map: a centre (map units), a scale and a rotation (degrees; the screen's top faces that bearing,
-    /// so the map turns counter-clockwise). Screen points are pixels from the top-left corner, y down.
+    /// A 2D view of a map: a centre (map units), a scale and a rotation (degrees the map turns clockwise on screen,
+    /// as MapView's rotate gesture subtracts the fingers' counter-clockwise turn). Screen points are pixels from the
+    /// top-left corner, y down.
     /// </summary>
     public class CoreMapView : CoreGeoView
     {
@@ -154,7 +155,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             var result = new CoreCoordinate2D { X = double.NaN, Y = double.NaN };
             if (Ready && TryProject(location, SpatialReference) is CorePoint p)
             {
-                double upp = UnitsPerPixel(_scale), r = _rotation * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
+                double upp = UnitsPerPixel(_scale), r = -_rotation * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
                 double ox = (p.X - _cx) / upp, oy = (p.Y - _cy) / upp;
                 result.X = Width / 2.0 + ox * c - oy * s;
                 result.Y = Height / 2.0 - ox * s - oy * c;
@@ -261,7 +262,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             }
 
             double rot = _pendingKeepsRotation || double.IsNaN(vp.Rotation) ? _rotation : vp.Rotation;
-            double r = rot * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
+            double r = -rot * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
 
             // The extent along the screen's right (u) and up (v) directions, in map units.
             double u0 = points.Min(p => p.X * c - p.Y * s), u1 = points.Max(p => p.X * c - p.Y * s);
@@ -286,7 +287,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         // The map offset of a screen offset (dx right, dy down, in pixels) at the given units per pixel and rotation.
         private static void Offset(double dx, double dy, double unitsPerPixel, double rotation, out double ox, out double oy)
         {
-            double r = rotation * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
+            double r = -rotation * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
             ox = unitsPerPixel * (dx * c - dy * s);
             oy = unitsPerPixel * (-dx * s - dy * c);
         }

@@ -28,7 +28,8 @@ namespace Esri.ArcGISRuntime.Internal
 
         /// <summary>
         /// Returns a task that completes with the engine task's result cast to <typeparamref name="T"/>,
-        /// or ends as canceled when <paramref name="cancellationToken"/> is canceled first.
+        /// or ends as canceled when <paramref name="cancellationToken"/> is canceled first (even if the engine task
+        /// has already completed).
         /// </summary>
         internal static async Task<T> AsTask<T>(this CoreTask task, CancellationToken cancellationToken)
         {
@@ -37,6 +38,7 @@ namespace Esri.ArcGISRuntime.Internal
                 throw new ArgumentNullException(nameof(task));
             }
 
+            cancellationToken.ThrowIfCancellationRequested();
             object result = await task.Task.WaitAsync(cancellationToken).ConfigureAwait(false);
             return result == null ? default(T) : (T)result;
         }

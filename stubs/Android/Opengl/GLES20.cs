@@ -7,6 +7,9 @@ public static class GLES20
     /// <summary>The name of the version string.</summary>
     public const int GlVersion = 7938;
 
-    /// <summary>Gets a string: the version string answers "OpenGL ES 3.0 (stand-in)"; other names null.</summary>
-    public static string GlGetString(int name) => name == GlVersion ? "OpenGL ES 3.0 (stand-in)" : null;
+    /// <summary>Host-side (not Android API): gets or sets the version string the stand-in answers.</summary>
+    public static string Version { get; set; } = "OpenGL ES 3.0 (stand-in)";
+
+    /// <summary>Gets a string: the version string answers <see cref="Version"/>; other names null.</summary>
+    public static string GlGetString(int name) => name == GlVersion ? Version : null;
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace Android.Util;
 
-/// <summary>Writes log messages to the console.</summary>
+/// <summary>Writes log messages to the console (standard error, as logcat is apart from an app's output).</summary>
 public static class Log
 {
     /// <summary>Writes an information message; returns the number of characters written.</summary>
@@ -14,7 +14,7 @@ public static class Log
     private static int Write(string level, string tag, string msg)
     {
         string line = level + "/" + tag + ": " + msg;
-        Console.WriteLine(line);
+        Console.Error.WriteLine(line);
         return line.Length;
     }
 }

@@ -318,7 +318,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
         {
             if (width > 0 && height > 0)
             {
-                OnSurfaceSizeChanged(new System.Drawing.Size(), new System.Drawing.Size(width, height));
+                OnSurfaceSizeChanged(GeoView?.GetCoreViewSize() ?? new System.Drawing.Size(), new System.Drawing.Size(width, height));
                 if (!mIsPausedByUser)
                 {
                     OnResume();

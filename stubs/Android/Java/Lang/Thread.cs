@@ -29,6 +29,9 @@ public class Thread : Object
     /// <summary>Gets or sets the thread name.</summary>
     public string Name { get; set; }
 
+    /// <summary>Gets whether the thread was started and has not ended.</summary>
+    public bool IsAlive => _thread?.IsAlive == true;
+
     /// <summary>The thread body; runs the runnable given to the constructor.</summary>
     public virtual void Run() => _runnable?.Invoke();
 

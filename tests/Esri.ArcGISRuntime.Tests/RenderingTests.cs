@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Reflection;
+using Android.Views;
+using Esri.ArcGISRuntime.Geometry;
+using Esri.ArcGISRuntime.Mapping;
+using Esri.ArcGISRuntime.UI;
+using Esri.ArcGISRuntime.UI.Controls;
+using Xunit;
+
+namespace Esri.ArcGISRuntime.Tests
+{
+    public class RenderingTests
+    {
+        private sealed class TestMapView : MapView
+        {
+            public TestMapView() : base(Android.App.Application.Context)
+            {
+            }
+
+            public void Render() => RenderFrame();
+        }
+
+        // A 400 x 300 map view, laid out and resumed by its rendering thread.
+        private static TestMapView Create(bool manual = false)
+        {
+            var view = Host.Ui(() =>
+            {
+                var v = new TestMapView { Map = new Map(SpatialReferences.WebMercator), IsManualRendering = manual };
+                v.AttachToWindow(400, 300);
+                return v;
+            });
+            Host.WaitUntil(() => view.CoreGeoView.FrameCount > 0);
+            return view;
+        }
+
+        private static int Pulses(GeoView view) => Host.Ui(() => view.CoreGeoView.PulseCount);
+
+        private static int Frames(GeoView view) => Host.Ui(() => view.CoreGeoView.FrameCount);
+
+        private static bool OnUi() => Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper;
+
+        private static void Redraw(GeoView view) =>
+            Host.Ui(() => view.SetViewpoint(new Viewpoint(new MapPoint(1000, 0, SpatialReferences.WebMercator), 5e6)));
+
+        [Fact]
+        public void LayingOutTheViewStartsTheEngineWhichDrawsAndPulses()
+        {
+            var view = Create();
+
+            Assert.NotNull(view.CoreDevice);
+            Assert.Equal(new System.Drawing.Size(400, 300), Host.Ui(() => view.GetCoreViewSize()));
+            int pulses = Pulses(view);
+            Host.WaitUntil(() => view.CoreGeoView.PulseCount >= pulses + 3);
+        }
+
+        [Theory]
+        [InlineData("OpenGL ES 3.1 (device)", "libGLESv3.so")]
+        [InlineData("OpenGL ES 2.0 (device)", "libGLESv2.so")]
+        public void TheGlVersionStringChoosesTheOpenGlLibrary(string version, string library)
+        {
+            string old = Android.Opengl.GLES20.Version;
+            try
+            {
+                Android.Opengl.GLES20.Version = version;
+                Create();
+                Assert.Equal(library, Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers.CoreArcGISRuntimeEnvironment.CustomOpenglLibFilename);
+            }
+            finally
+            {
+                Android.Opengl.GLES20.Version = old;
+            }
+        }
+
+        [Fact]
+        public void LaterWindowSizesReachTheEngineOnceTheyHaveSettledForAFifthOfASecond()
+        {
+            var view = Create();
+            var watch = Stopwatch.StartNew();
+
+            var sizeAtOnce = Host.Ui(() =>
+            {
+                view.AttachToWindow(500, 350);
+                view.AttachToWindow(520, 360);
+                return view.GetCoreViewSize();
+            });
+
+            Assert.Equal(new System.Drawing.Size(400, 300), sizeAtOnce);
+            Host.WaitUntil(() => view.GetCoreViewSize() != sizeAtOnce);
+            Assert.True(watch.ElapsedMilliseconds >= 200);
+            Assert.Equal(new System.Drawing.Size(520, 360), Host.Ui(() => view.GetCoreViewSize()));
+        }
+
+        [Fact]
+        public void ManualRenderingStopsThePulsesAndRenderFramePulsesOnce()
+        {
+            var view = Create();
+            Assert.Throws<InvalidOperationException>(() => Host.Ui(() => view.Render()));
+
+            Host.Ui(() => view.IsManualRendering = true);
+            Host.Settle(50);
+            int pulses = Pulses(view);
+            Host.Settle(100);
+            Assert.Equal(pulses, Pulses(view));
+
+            Host.Ui(() => view.Render());
+            Host.WaitUntil(() => view.CoreGeoView.PulseCount == pulses + 1);
+            Host.Settle(100);
+            Assert.Equal(pulses + 1, Pulses(view));
+
+            Host.Ui(() => view.IsManualRendering = false);
+            Host.WaitUntil(() => view.CoreGeoView.PulseCount >= pulses + 4);
+        }
+
+        [Fact]
+        public void ADestroyedSurfacePausesTheEngineAndANewOneResumesIt()
+        {
+            var view = Create();
+
+            Host.Ui(() => view.DetachFromWindow());
+            Assert.True(Host.Ui(() => view.CoreGeoView.IsPaused()));
+            int frames = Frames(view);
+            Redraw(view);
+            Assert.Equal(frames, Frames(view));
+
+            Host.Settle(50);
+            Host.Ui(() => view.AttachToWindow(400, 300));
+            Host.WaitUntil(() => !view.CoreGeoView.IsPaused() && view.CoreGeoView.FrameCount > frames);
+        }
+
+        [Fact]
+        public void DisposeEndsTheRenderingThread()
+        {
+            var view = Create();
+            var thread = (Java.Lang.Thread)typeof(GeoView).GetField("mRenderer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+
+            Host.Ui(() => view.Dispose());
+
+            Host.WaitUntil(() => !thread.IsAlive);
+            Assert.True(view.CoreDevice.IsDisposed);
+            Assert.True(view.CoreGeoView.IsPaused());
+        }
+
+        [Fact]
+        public void ADrawRequestDrawsAFrameAndDrawStatusChangesReachTheUiThread()
+        {
+            var view = Create(manual: true);
+            var events = new List<string>();
+            Host.Ui(() =>
+            {
+                view.DrawStatusChanged += (s, e) => events.Add(e.Status + "@" + OnUi());
+                ((INotifyPropertyChanged)view).PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(GeoView.DrawStatus))
+                    {
+                        events.Add(e.PropertyName + "@" + OnUi());
+                    }
+                };
+            });
+
+            Host.Ui(() => view.Render());
+            Host.WaitUntil(() => events.Count == 2);
+            Assert.Equal(DrawStatus.Completed, Host.Ui(() => view.DrawStatus));
+
+            int frames = Frames(view);
+            Redraw(view);
+            Assert.Equal(frames + 1, Frames(view));
+            Host.WaitUntil(() => events.Count == 4);
+            Assert.Equal(DrawStatus.InProgress, Host.Ui(() => view.DrawStatus));
+            Assert.Equal(new[] { "DrawStatus@True", "Completed@True", "DrawStatus@True", "InProgress@True" }, Host.Ui(() => events.ToArray()));
+        }
+
+        [Fact]
+        public void NavigatingByTouchRaisesIsNavigatingAndThenNavigationCompleted()
+        {
+            var view = Create();
+            var events = new List<string>();
+            Host.Ui(() =>
+            {
+                view.NavigationCompleted += (s, e) => events.Add("Completed");
+                ((INotifyPropertyChanged)view).PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(GeoView.IsNavigating))
+                    {
+                        events.Add(view.IsNavigating.ToString());
+                    }
+                };
+            });
+
+            Host.Touch(view, MotionEventActions.Down, 1000, 200, 150);
+            Host.Touch(view, MotionEventActions.Move, 1020, 240, 150);
+            Host.Touch(view, MotionEventActions.Move, 1040, 280, 150);
+            Host.WaitUntil(() => events.Count == 1);
+
+            Host.Touch(view, MotionEventActions.Up, 1400, 280, 150);
+            Host.WaitUntil(() => events.Count == 3);
+            Assert.Equal(new[] { "True", "Completed", "False" }, Host.Ui(() => events.ToArray()));
+        }
+
+        [Fact]
+        public void ExportImageAsyncReturnsAnImageOfTheViewsSize()
+        {
+            var view = Create();
+
+            var image = Host.UiAsync(() => view.ExportImageAsync());
+
+            Assert.Equal(400, image.Width);
+            Assert.Equal(300, image.Height);
+            Assert.True(image.FlipByteOrder);
+        }
+    }
+}
