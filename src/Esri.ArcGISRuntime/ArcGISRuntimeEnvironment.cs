@@ -1,5 +1,3 @@
-using System.Threading;
-
 namespace Esri.ArcGISRuntime
 {
     /// <summary>
@@ -7,20 +5,12 @@ namespace Esri.ArcGISRuntime
     /// </summary>
     internal static class ArcGISRuntimeEnvironment
     {
-        private static int s_initialized;
-
         /// <summary>
-        /// Gets a value indicating whether the runtime has been initialised.
-        /// </summary>
-        internal static bool IsInitialized => Volatile.Read(ref s_initialized) != 0;
-
-        /// <summary>
-        /// Initialises the runtime before the first engine object is used; later calls do nothing. The managed engine
-        /// stand-in has no native library to load, so initialising only marks the runtime ready.
+        /// Initialises the runtime before the first engine object is used. The engine stand-in has no native library
+        /// to load, so there is nothing to do here.
         /// </summary>
         internal static void OnBeforeFirstUseOfGeneratedWrapper()
         {
-            Interlocked.Exchange(ref s_initialized, 1);
         }
     }
 }

@@ -128,11 +128,6 @@ namespace Esri.ArcGISRuntime.Geometry
         }
 
         // The vertex of geometry nearest to point, and its planar distance.
-        internal static CorePoint NearestVertexCore(CoreGeometry geometry, CorePoint point, out double distance)
-        {
-            return NearestCore(geometry, point, false, out distance);
-        }
-
         private static CorePoint NearestCore(CoreGeometry geometry, CorePoint point, bool onSegments, out double distance)
         {
             distance = double.NaN;

@@ -38,7 +38,7 @@ namespace Esri.ArcGISRuntime.UI
         }
 
         /// <summary>
-        /// Gets the angle, in degrees within (-180, 180], that the line from the first to the second finger turned
+        /// Gets the angle, in degrees within [-180, 180], that the line from the first to the second finger turned
         /// since the last move whose <see cref="IOnRotateGestureListener.OnRotate"/> returned true. Screen y points
         /// down; positive is counter-clockwise as seen on the screen.
         /// </summary>

@@ -1,27 +1,15 @@
 using System;
 using Android.Graphics;
-using Esri.ArcGISRuntime.Internal;
 using Esri.ArcGISRuntime.UI.Controls;
 
 namespace Esri.ArcGISRuntime.UI
 {
     /// <summary>
     /// Base of the platform input handlers: forwards recognised gestures to the view's navigation hooks. Positions and
-    /// translations are screen pixels, scale a factor (1 = none), rotation degrees. A handler whose
-    /// <see cref="SimulatesFlick"/> is true has the base play each flick as decaying passes on the UI thread.
+    /// translations are screen pixels, scale a factor (1 = none), rotation degrees.
     /// </summary>
     internal abstract class UserInteractionHandler : Java.Lang.Object
     {
-        private const int FlickPassInterval = 16; // milliseconds between simulated flick passes
-        private const double FlickDecay = 0.85; // share of the translation left for the next pass
-        private const double FlickMinimumTranslation = 0.5; // pixels; a pass below this ends the flick
-
-        private DispatcherTimer _flickTimer;
-        private PointF _flickOrigin;
-        private PointF _flickLocation;
-        private double _flickX;
-        private double _flickY;
-        private DeviceIndependentPointingDevice _flickDevice;
         private bool _isHolding;
 
         /// <summary>
@@ -37,8 +25,8 @@ namespace Esri.ArcGISRuntime.UI
         public GeoView Element { get; }
 
         /// <summary>
-        /// Gets a value indicating whether a flick is played as decaying flick passes here rather than handed to the
-        /// view in one call for the view to animate. Default false.
+        /// Gets a value indicating whether the handler plays a flick as several manipulation passes itself rather than
+        /// handing it to the view in one call for the view to animate. Default false.
         /// </summary>
         public virtual bool SimulatesFlick
         {
@@ -65,14 +53,11 @@ namespace Esri.ArcGISRuntime.UI
         }
 
         /// <summary>
-        /// Stops a simulated flick in progress and completes its manipulation. Does nothing when no flick plays.
+        /// Stops a flick that the handler plays. Flicks are handed to the view in one call (the view animates them and
+        /// stops them with its own animations), so the handler has none to stop.
         /// </summary>
         public void CancelFlick()
         {
-            if (_flickDevice != null)
-            {
-                EndFlick();
-            }
         }
 
         /// <summary>Forwards a single tap to <see cref="GeoView.OnGeoViewTapped"/>.</summary>
@@ -93,10 +78,9 @@ namespace Esri.ArcGISRuntime.UI
             return Element.OnGeoViewTwoFingerTap(position);
         }
 
-        /// <summary>Stops a simulated flick and forwards a pointer press to <see cref="GeoView.OnGeoViewPointerDown"/>.</summary>
+        /// <summary>Forwards a pointer press to <see cref="GeoView.OnGeoViewPointerDown"/>.</summary>
         protected bool OnPointerDown()
         {
-            CancelFlick();
             return Element.OnGeoViewPointerDown();
         }
 
@@ -113,19 +97,12 @@ namespace Esri.ArcGISRuntime.UI
         /// </summary>
         protected bool OnManipulationDelta(PointF origin, PointF screenLocation, double translateX, double translateY, double scale, double rotation, bool isFlick, DeviceIndependentPointingDevice device)
         {
-            if (isFlick && SimulatesFlick)
-            {
-                StartFlick(origin, screenLocation, translateX, translateY, device);
-                return true;
-            }
-
             return Element.OnGeoViewManipulationDelta(origin, screenLocation, translateX, translateY, scale, rotation, isFlick, device);
         }
 
         /// <summary>
         /// Ends the current interaction: ends a hold (<see cref="GeoView.OnGeoViewHoldEnded"/>) if one began, then
-        /// completes the manipulation (<see cref="GeoView.OnGeoViewManipulationComplete"/>) unless a simulated flick
-        /// is still playing, which completes it when it stops.
+        /// completes the manipulation (<see cref="GeoView.OnGeoViewManipulationComplete"/>).
         /// </summary>
         protected void OnInteractionCompleted(PointF position, DeviceIndependentPointingDevice device)
         {
@@ -135,54 +112,7 @@ namespace Esri.ArcGISRuntime.UI
                 Element.OnGeoViewHoldEnded(position, device);
             }
 
-            if (_flickDevice == null)
-            {
-                Element.OnGeoViewManipulationComplete(position, device);
-            }
-        }
-
-        private void StartFlick(PointF origin, PointF screenLocation, double translateX, double translateY, DeviceIndependentPointingDevice device)
-        {
-            // The passes form a geometric series whose sum is the requested translation.
-            _flickOrigin = origin;
-            _flickLocation = screenLocation;
-            _flickX = translateX * (1 - FlickDecay);
-            _flickY = translateY * (1 - FlickDecay);
-            _flickDevice = device;
-            if (_flickTimer == null)
-            {
-                _flickTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(FlickPassInterval) };
-                _flickTimer.Tick += (s, e) => PlayFlickPass();
-            }
-
-            _flickTimer.Start();
-        }
-
-        private void PlayFlickPass()
-        {
-            if (_flickDevice == null)
-            {
-                return;
-            }
-
-            if (Math.Abs(_flickX) < FlickMinimumTranslation && Math.Abs(_flickY) < FlickMinimumTranslation)
-            {
-                EndFlick();
-                return;
-            }
-
-            Element.OnGeoViewManipulationDelta(_flickOrigin, _flickLocation, _flickX, _flickY, 1, 0, true, _flickDevice);
-            _flickLocation = new PointF((float)(_flickLocation.X + _flickX), (float)(_flickLocation.Y + _flickY));
-            _flickX *= FlickDecay;
-            _flickY *= FlickDecay;
-        }
-
-        private void EndFlick()
-        {
-            _flickTimer.Stop();
-            var device = _flickDevice;
-            _flickDevice = null;
-            Element.OnGeoViewManipulationComplete(_flickLocation, device);
+            Element.OnGeoViewManipulationComplete(position, device);
         }
     }
 }

@@ -18,18 +18,8 @@ public class Handler : Java.Lang.Object
     public Handler(Looper looper) => _looper = looper ?? throw new ArgumentNullException(nameof(looper));
 
     /// <summary>Queues <paramref name="action"/>; false if the looper has quit.</summary>
-    public bool Post(Action action) => _looper.Queue.Enqueue(action, 0, this);
+    public bool Post(Action action) => _looper.Queue.Enqueue(action, 0);
 
     /// <summary>Queues <paramref name="action"/> to run after <paramref name="delayMillis"/> ms; false if the looper has quit.</summary>
-    public bool PostDelayed(Action action, long delayMillis) => _looper.Queue.Enqueue(action, delayMillis, this);
-
-    /// <summary>Removes pending posts of <paramref name="action"/> made through this handler.</summary>
-    public void RemoveCallbacks(Action action)
-    {
-        if (action == null)
-        {
-            return;
-        }
-        _looper.Queue.Remove(this, action);
-    }
+    public bool PostDelayed(Action action, long delayMillis) => _looper.Queue.Enqueue(action, delayMillis);
 }

@@ -11,7 +11,7 @@ internal sealed class LooperSynchronizationContext : SynchronizationContext
     internal LooperSynchronizationContext(Looper looper) => _looper = looper;
 
     /// <summary>Posts the work to the looper.</summary>
-    public override void Post(SendOrPostCallback d, object state) => _looper.Queue.Enqueue(() => d(state), 0, this);
+    public override void Post(SendOrPostCallback d, object state) => _looper.Queue.Enqueue(() => d(state), 0);
 
     /// <summary>Runs the work on the looper and waits for it (runs it at once on the looper's thread).</summary>
     public override void Send(SendOrPostCallback d, object state)
@@ -38,7 +38,7 @@ internal sealed class LooperSynchronizationContext : SynchronizationContext
                 {
                     done.Set();
                 }
-            }, 0, this);
+            }, 0);
             done.Wait();
             if (error != null)
             {

@@ -9,15 +9,15 @@ namespace Android.OS;
 /// <summary>The queue of a looper: work ordered by due time, then by posting order.</summary>
 internal sealed class MessageQueue
 {
-    private readonly SortedSet<(long When, long Seq, Action Action, object Owner)> _items =
-        new SortedSet<(long, long, Action, object)>(Comparer<(long When, long Seq, Action Action, object Owner)>.Create(
+    private readonly SortedSet<(long When, long Seq, Action Action)> _items =
+        new SortedSet<(long, long, Action)>(Comparer<(long When, long Seq, Action Action)>.Create(
             (a, b) => a.When != b.When ? a.When.CompareTo(b.When) : a.Seq.CompareTo(b.Seq)));
     private long _seq;
     private bool _quit;
 
     internal static long UptimeMillis => Stopwatch.GetTimestamp() * 1000 / Stopwatch.Frequency;
 
-    internal bool Enqueue(Action action, long delayMillis, object owner)
+    internal bool Enqueue(Action action, long delayMillis)
     {
         lock (_items)
         {
@@ -25,17 +25,9 @@ internal sealed class MessageQueue
             {
                 return false;
             }
-            _items.Add((UptimeMillis + Math.Max(0, delayMillis), _seq++, action, owner));
+            _items.Add((UptimeMillis + Math.Max(0, delayMillis), _seq++, action));
             Monitor.PulseAll(_items);
             return true;
-        }
-    }
-
-    internal void Remove(object owner, Action action)
-    {
-        lock (_items)
-        {
-            _items.RemoveWhere(i => i.Owner == owner && (action == null || Equals(i.Action, action)));
         }
     }
 

@@ -52,9 +52,6 @@ public sealed class MotionEvent : Java.Lang.Object
     /// <summary>Gets the id of a pointer.</summary>
     public int GetPointerId(int pointerIndex) => _ids[pointerIndex];
 
-    /// <summary>Gets the index of the pointer with an id, or -1.</summary>
-    public int FindPointerIndex(int pointerId) => Array.IndexOf(_ids, pointerId);
-
     /// <summary>Copies an event.</summary>
     public static MotionEvent Obtain(MotionEvent other) => other.Offset(0, 0);
 
