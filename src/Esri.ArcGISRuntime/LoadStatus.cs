@@ -7,10 +7,6 @@ namespace Esri.ArcGISRuntime
     {
         /// <summary>The resource is loaded.</summary>
         Loaded = 0,
-        /// <summary>The resource is loading.</summary>
-        Loading = 1,
-        /// <summary>The resource failed to load.</summary>
-        FailedToLoad = 2,
         /// <summary>The resource is not loaded.</summary>
         NotLoaded = 3,
     }

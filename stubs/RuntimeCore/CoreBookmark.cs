@@ -8,12 +8,8 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Creates the bookmark.</summary>
         public CoreBookmark(string name, CoreViewpoint viewpoint)
         {
-            Name = name;
             Viewpoint = viewpoint;
         }
-
-        /// <summary>Gets the name.</summary>
-        public string Name { get; }
 
         /// <summary>Gets the viewpoint.</summary>
         public CoreViewpoint Viewpoint { get; }

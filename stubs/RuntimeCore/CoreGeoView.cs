@@ -52,9 +52,6 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Gets the spatial reference of the map or scene shown (null when none).</summary>
         public CoreSpatialReference SpatialReference { get; private set; }
 
-        /// <summary>Gets the map units per DIP at the centre of the view.</summary>
-        public abstract double UnitsPerDIP { get; }
-
         /// <summary>Gets whether the view wraps around the dateline.</summary>
         public virtual bool IsWrapAroundEnabled => false;
 
@@ -114,7 +111,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         public int PulseCount => _pulseCount;
 
         /// <summary>Gets whether the view was disposed.</summary>
-        public bool IsDisposed { get; private set; }
+        public bool IsDisposed { get; }
 
         // Ready to convert coordinates: a map or scene is shown and the view has a size.
         internal bool Ready => SpatialReference != null && HasValidSize();
@@ -149,7 +146,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Draws a frame (unless paused); the draw status is InProgress until the next pulse (raises DrawStatusChanged).</summary>
         public void Draw(CoreDevice device)
         {
-            if (_paused || IsDisposed)
+            if (_paused)
             {
                 return;
             }
@@ -180,9 +177,6 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
 
         /// <summary>Returns whether drawing is paused (it is until the first Resume).</summary>
         public bool IsPaused() => _paused;
-
-        /// <summary>Disposes the view: it draws no more.</summary>
-        public void Dispose() => IsDisposed = true;
 
         /// <summary>Sets the listener.</summary>
         public void SetAttributionChangedCallback(ICoreCallback_GeoView_AttributionChanged cb) => _attributionChanged = cb;

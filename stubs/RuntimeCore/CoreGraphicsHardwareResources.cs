@@ -7,8 +7,5 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
     {
         /// <summary>Release them.</summary>
         Discard = 0,
-
-        /// <summary>Keep them.</summary>
-        Keep = 1,
     }
 }

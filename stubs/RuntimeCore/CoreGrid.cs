@@ -5,7 +5,5 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
     /// <summary>A coordinate grid drawn over a map.</summary>
     public class CoreGrid
     {
-        /// <summary>Gets or sets whether the grid is drawn.</summary>
-        public bool IsVisible { get; set; } = true;
     }
 }

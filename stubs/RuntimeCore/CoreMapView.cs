@@ -74,8 +74,8 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Gets the rotation in degrees, 0 to 360.</summary>
         public double Rotation => _rotation;
 
-        /// <inheritdoc/>
-        public override double UnitsPerDIP => UnitsPerPixel(_scale) * ScreenScale;
+        /// <summary>Gets the map units per DIP at the centre of the view.</summary>
+        public double UnitsPerDIP => UnitsPerPixel(_scale) * ScreenScale;
 
         /// <summary>Gets or sets whether the map wraps around the dateline when supported.</summary>
         public WrapAroundMode WrapAroundMode { get; set; } = WrapAroundMode.EnabledWhenSupported;

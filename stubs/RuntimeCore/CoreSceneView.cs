@@ -74,16 +74,6 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Gets the ratio of the vertical to the horizontal focal length (1 by default).</summary>
         public double FieldOfViewDistortionRatio { get; private set; } = 1;
 
-        /// <summary>Gets the ground units per DIP at the centre of the view (NaN when it shows no ground).</summary>
-        public override double UnitsPerDIP
-        {
-            get
-            {
-                ToSurface(new CoreCoordinate2D { X = Width / 2.0, Y = Height / 2.0 }, out double unitsPerDip);
-                return unitsPerDip;
-            }
-        }
-
         /// <summary>Gets or sets the atmosphere effect.</summary>
         public AtmosphereEffect AtmosphereEffect { get; set; } = AtmosphereEffect.HorizonOnly;
 

@@ -9,12 +9,8 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Creates the symbol.</summary>
         public CoreSymbol(CoreColor color, double size)
         {
-            Color = color;
             Size = size;
         }
-
-        /// <summary>Gets the color.</summary>
-        public CoreColor Color { get; }
 
         /// <summary>Gets the size in DIPs.</summary>
         public double Size { get; }

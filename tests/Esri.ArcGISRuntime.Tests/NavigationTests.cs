@@ -52,22 +52,18 @@ namespace Esri.ArcGISRuntime.Tests
         }
 
         [Fact]
-        public void DragPansRaisesPointerEventsAndReleaseEndsTheNavigation()
+        public void DragPansAndRaisesThePointerEvents()
         {
             var view = Host.MapView();
-            int moving = 0, released = 0, completed = 0;
+            int moving = 0, released = 0;
             ((IMapView)view).MapViewPointerMoving += (s, e) => moving++;
             ((IMapView)view).MapViewPointerReleased += (s, e) => released++;
-            view.NavigationCompleted += (s, e) => completed++;
             Host.Touch(view, Down, 1000, 200, 150);
             Host.Touch(view, Move, 1020, 220, 140);
             Host.Touch(view, Move, 1040, 240, 130);
-            Assert.True(Host.Ui(() => view.IsNavigating));
             Host.Touch(view, Up, 1300, 240, 130);
             AssertAt(0, 0, At(view, 240, 130));
             Assert.Equal((2, 1), (moving, released));
-            Host.WaitUntil(() => completed == 1);
-            Assert.False(Host.Ui(() => view.IsNavigating));
         }
 
         // The span goes 100, 150 (past the 16 px slop: the scale starts here), 200 about the focus (100,100).

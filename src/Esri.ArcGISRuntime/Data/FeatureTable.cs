@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Esri.ArcGISRuntime.Internal;
 using Esri.ArcGISRuntime.Mapping;
 using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
@@ -27,11 +25,6 @@ namespace Esri.ArcGISRuntime.Data
         }
 
         internal CoreFeatureTable CoreFeatureTable { get; }
-
-        /// <summary>
-        /// Gets the features of the table.
-        /// </summary>
-        public IReadOnlyList<Feature> Features => CoreFeatureTable.Features.Cast<CoreFeature>().Select(Feature.CreateFromCore).ToList();
 
         /// <summary>
         /// Gets the layer that shows this table, or null if none does.

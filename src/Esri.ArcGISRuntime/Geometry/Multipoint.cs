@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Esri.ArcGISRuntime.Internal;
 using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
 
@@ -23,11 +22,6 @@ namespace Esri.ArcGISRuntime.Geometry
             : base(core)
         {
         }
-
-        /// <summary>
-        /// Gets the points.
-        /// </summary>
-        public IReadOnlyList<MapPoint> Points => ((CoreMultipoint)CoreGeometry).Points.Select(MapPoint.CreateFromCore).ToList();
 
         internal static Multipoint CreateFromCore(CoreMultipoint core)
         {

@@ -23,11 +23,6 @@ namespace Esri.ArcGISRuntime.Geometry
         {
         }
 
-        /// <summary>
-        /// Gets the parts, each a list of vertices.
-        /// </summary>
-        public IReadOnlyList<IReadOnlyList<MapPoint>> Parts => FromCoreParts(((CorePolyline)CoreGeometry).Parts);
-
         internal static Polyline CreateFromCore(CorePolyline core)
         {
             return WrapperCache.GetOrCreate(core, () => new Polyline(core));

@@ -26,11 +26,6 @@ namespace Esri.ArcGISRuntime.Mapping
         }
 
         /// <summary>
-        /// Gets the table whose features the layer shows.
-        /// </summary>
-        public FeatureTable FeatureTable => FeatureTable.CreateFromCore(((CoreFeatureLayer)CoreLayer).FeatureTable);
-
-        /// <summary>
         /// Gets or sets the renderer that gives the features their symbol.
         /// </summary>
         public Renderer Renderer { get; set; }

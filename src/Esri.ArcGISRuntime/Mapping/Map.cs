@@ -26,11 +26,6 @@ namespace Esri.ArcGISRuntime.Mapping
         internal CoreMap CoreMap { get; }
 
         /// <summary>
-        /// Gets the spatial reference of the map.
-        /// </summary>
-        public SpatialReference SpatialReference => SpatialReference.CreateFromCore(CoreMap.SpatialReference);
-
-        /// <summary>
         /// Gets the load status (the map loads when it is set on a view).
         /// </summary>
         public LoadStatus LoadStatus => CoreMap.LoadStatus;

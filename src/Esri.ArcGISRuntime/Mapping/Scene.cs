@@ -26,11 +26,6 @@ namespace Esri.ArcGISRuntime.Mapping
         internal CoreScene CoreScene { get; }
 
         /// <summary>
-        /// Gets the spatial reference of the scene.
-        /// </summary>
-        public SpatialReference SpatialReference => SpatialReference.CreateFromCore(CoreScene.SpatialReference);
-
-        /// <summary>
         /// Gets the load status (the scene loads when it is set on a view).
         /// </summary>
         public LoadStatus LoadStatus => CoreScene.LoadStatus;

@@ -27,15 +27,6 @@ namespace Esri.ArcGISRuntime.Mapping
             WrapperCache.Register(CoreViewpoint, this);
         }
 
-        /// <summary>
-        /// Creates a viewpoint that fits <paramref name="targetGeometry"/>.
-        /// </summary>
-        public Viewpoint(Geometry.Geometry targetGeometry)
-            : this(new CoreViewpoint((targetGeometry ?? throw new ArgumentNullException(nameof(targetGeometry))).CoreGeometry, 0))
-        {
-            WrapperCache.Register(CoreViewpoint, this);
-        }
-
         private Viewpoint(CoreViewpoint core)
         {
             CoreViewpoint = core;

@@ -27,27 +27,12 @@ namespace Esri.ArcGISRuntime.Symbology
         internal CoreSymbol CoreSymbol { get; }
 
         /// <summary>
-        /// Gets the color of the symbol.
-        /// </summary>
-        public System.Drawing.Color Color => CoreSymbol.Color.FromCoreToColor();
-
-        /// <summary>
-        /// Gets the size of the symbol in device-independent pixels.
-        /// </summary>
-        public double Size => CoreSymbol.Size;
-
-        /// <summary>
         /// Creates an image of the symbol for a screen of <paramref name="dpi"/> dots per inch.
         /// </summary>
         internal async Task<RuntimeImage> CreateSwatchAsync(float dpi)
         {
             var image = await CoreSymbol.CreateSwatchAsync(dpi).AsTask<CoreImage>().ConfigureAwait(false);
             return RuntimeImage.CreateFromCore(image, dpi);
-        }
-
-        internal static Symbol CreateFromCore(CoreSymbol core)
-        {
-            return WrapperCache.GetOrCreate(core, () => new Symbol(core));
         }
     }
 }

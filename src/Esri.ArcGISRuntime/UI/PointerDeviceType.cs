@@ -7,8 +7,6 @@ namespace Esri.ArcGISRuntime.UI
     {
         /// <summary>A finger on a touch screen.</summary>
         Touch = 0,
-        /// <summary>A pen.</summary>
-        Pen = 1,
         /// <summary>A mouse.</summary>
         Mouse = 2,
     }

@@ -9,18 +9,6 @@ public struct Color
     /// <summary>Creates a colour from a packed ARGB value.</summary>
     public Color(int argb) => _argb = argb;
 
-    /// <summary>Gets the alpha component.</summary>
-    public byte A => (byte)((_argb >> 24) & 0xff);
-
-    /// <summary>Gets the red component.</summary>
-    public byte R => (byte)((_argb >> 16) & 0xff);
-
-    /// <summary>Gets the green component.</summary>
-    public byte G => (byte)((_argb >> 8) & 0xff);
-
-    /// <summary>Gets the blue component.</summary>
-    public byte B => (byte)(_argb & 0xff);
-
     /// <summary>Opaque black.</summary>
     public static Color Black => Argb(255, 0, 0, 0);
 

@@ -4,8 +4,4 @@ namespace Android.Graphics;
 /// <summary>A point with int coordinates.</summary>
 public class Point : Java.Lang.Object
 {
-    /// <summary>Creates the point (0, 0).</summary>
-    public Point()
-    {
-    }
 }

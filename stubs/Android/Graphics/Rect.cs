@@ -4,8 +4,4 @@ namespace Android.Graphics;
 /// <summary>An int rectangle.</summary>
 public class Rect : Java.Lang.Object
 {
-    /// <summary>Creates an empty rectangle.</summary>
-    public Rect()
-    {
-    }
 }

@@ -6,6 +6,4 @@ namespace Android.Runtime;
 /// <summary>An object with a Java peer.</summary>
 public interface IJavaObject : IDisposable
 {
-    /// <summary>Gets the peer handle.</summary>
-    IntPtr Handle { get; }
 }

@@ -4,9 +4,4 @@ namespace Android.Runtime;
 /// <summary>How a JNI handle passed to an activation constructor is owned.</summary>
 public enum JniHandleOwnership
 {
-    /// <summary>The handle is not owned.</summary>
-    DoNotTransfer = 0,
-
-    /// <summary>The handle is a local reference that is transferred.</summary>
-    TransferLocalRef = 1,
 }

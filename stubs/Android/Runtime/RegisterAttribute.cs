@@ -8,8 +8,7 @@ namespace Android.Runtime;
 public sealed class RegisterAttribute : Attribute
 {
     /// <summary>Creates the attribute.</summary>
-    public RegisterAttribute(string name) => Name = name;
-
-    /// <summary>Gets the Java name.</summary>
-    public string Name { get; }
+    public RegisterAttribute(string name)
+    {
+    }
 }

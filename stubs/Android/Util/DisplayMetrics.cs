@@ -23,7 +23,4 @@ public class DisplayMetrics : Java.Lang.Object
 
     /// <summary>Gets or sets the density (pixels per DIP).</summary>
     public float Density { get; set; }
-
-    /// <summary>Gets or sets the density in dots per inch (160 * density).</summary>
-    public int DensityDpi { get; set; }
 }

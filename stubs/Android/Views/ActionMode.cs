@@ -6,11 +6,6 @@ namespace Android.Views;
 /// <summary>A contextual action mode.</summary>
 public abstract class ActionMode : Java.Lang.Object
 {
-    /// <summary>Creates the mode.</summary>
-    protected ActionMode()
-    {
-    }
-
     /// <summary>Callbacks of an action mode.</summary>
     public interface ICallback : IJavaObject
     {

@@ -10,11 +10,10 @@ public class Display : Java.Lang.Object
     {
     }
 
-    /// <summary>Fills <paramref name="outMetrics"/>: density from <see cref="DisplayMetrics.HostDensity"/>, dpi 160 * density.</summary>
+    /// <summary>Fills <paramref name="outMetrics"/>: density from <see cref="DisplayMetrics.HostDensity"/>.</summary>
     public void GetMetrics(DisplayMetrics outMetrics)
     {
         float density = DisplayMetrics.HostDensity;
         outMetrics.Density = density;
-        outMetrics.DensityDpi = (int)System.Math.Round(160 * density);
     }
 }

@@ -4,9 +4,4 @@ namespace Android.Views;
 /// <summary>A direction to search for focus in.</summary>
 public enum FocusSearchDirection
 {
-    /// <summary>Backward.</summary>
-    Backward = 1,
-
-    /// <summary>Forward.</summary>
-    Forward = 2,
 }

@@ -3,7 +3,7 @@ namespace Android.Views;
 
 /// <summary>
 /// Motion event actions. For <see cref="PointerDown"/>/<see cref="PointerUp"/> the raw action also carries the
-/// index of the pointer in bits 8-15 (<see cref="PointerIndexMask"/>).
+/// index of the pointer in bits 8-15.
 /// </summary>
 public enum MotionEventActions
 {
@@ -24,13 +24,4 @@ public enum MotionEventActions
 
     /// <summary>A pointer other than the last went up.</summary>
     PointerUp = 6,
-
-    /// <summary>The mask of the action.</summary>
-    Mask = 0xff,
-
-    /// <summary>The mask of the pointer index.</summary>
-    PointerIndexMask = 0xff00,
-
-    /// <summary>The shift of the pointer index.</summary>
-    PointerIndexShift = 8,
 }

@@ -15,7 +15,6 @@ namespace Android.Views;
 /// </summary>
 public class View : Java.Lang.Object
 {
-    private static Handler s_mainHandler;
     private ViewGroup.LayoutParams _layoutParams;
     private ViewStates _visibility;
     private EventHandler _click;
@@ -193,9 +192,6 @@ public class View : Java.Lang.Object
             Root?.ScheduleTraversal();
         }
     }
-
-    /// <summary>Posts <paramref name="action"/> to the UI thread (the window's looper, else the main looper).</summary>
-    public bool Post(Action action) => (Root?.Handler ?? (s_mainHandler ??= new Handler(Looper.MainLooper))).Post(action);
 
     /// <summary>
     /// Delivers a touch (coordinates relative to the view): raises <see cref="Touch"/>, then, if no handler consumed

@@ -12,16 +12,15 @@ public class ImageView : View
     private Bitmap _bitmap;
     private int _maxWidth = int.MaxValue, _maxHeight = int.MaxValue;
 
-    internal bool AdjustViewBounds;
-    internal ScaleType ImageScaleType;
-
     /// <summary>Creates the view.</summary>
     public ImageView(Context context) : base(context)
     {
     }
 
-    /// <summary>Sets whether the view keeps the bitmap's aspect ratio.</summary>
-    public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
+    /// <summary>Sets whether the view keeps the bitmap's aspect ratio (not kept by the stand-in).</summary>
+    public void SetAdjustViewBounds(bool adjustViewBounds)
+    {
+    }
 
     /// <summary>Sets the bitmap shown.</summary>
     public void SetImageBitmap(Bitmap bm)
@@ -44,8 +43,10 @@ public class ImageView : View
         RequestLayout();
     }
 
-    /// <summary>Sets how the bitmap is fitted into the view.</summary>
-    public void SetScaleType(ScaleType scaleType) => ImageScaleType = scaleType;
+    /// <summary>Sets how the bitmap is fitted into the view (not kept by the stand-in).</summary>
+    public void SetScaleType(ScaleType scaleType)
+    {
+    }
 
     /// <summary>Measures the (scaled) bitmap size plus padding, resolved against the specs.</summary>
     protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)

@@ -20,9 +20,6 @@ public class TextView : View
     private bool _singleLine, _horizontallyScrolling;
     private int _maxLines = int.MaxValue, _maxWidth = int.MaxValue;
 
-    internal Color TextColor;
-    internal bool TextIsSelectable;
-
     /// <summary>Creates the label (text size 14 sp).</summary>
     public TextView(Context context) : base(context)
     {
@@ -61,11 +58,15 @@ public class TextView : View
     public void SetSingleLine(bool singleLine) =>
         Change(() => (_singleLine, _horizontallyScrolling, _maxLines) = (singleLine, singleLine, singleLine ? 1 : int.MaxValue));
 
-    /// <summary>Sets the text colour.</summary>
-    public void SetTextColor(Color color) => TextColor = color;
+    /// <summary>Sets the text colour (not kept by the stand-in).</summary>
+    public void SetTextColor(Color color)
+    {
+    }
 
-    /// <summary>Sets whether the text can be selected.</summary>
-    public void SetTextIsSelectable(bool selectable) => TextIsSelectable = selectable;
+    /// <summary>Sets whether the text can be selected (not kept by the stand-in).</summary>
+    public void SetTextIsSelectable(bool selectable)
+    {
+    }
 
     /// <summary>Sets the text size in DIP or SP (pixels = size * density).</summary>
     public void SetTextSize(ComplexUnitType unit, float size) => Change(() => _textSize = size * DisplayMetrics.HostDensity);

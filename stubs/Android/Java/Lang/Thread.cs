@@ -10,16 +10,12 @@ namespace Java.Lang;
 /// </summary>
 public class Thread : Object
 {
-    private readonly Action _runnable;
     private System.Threading.Thread _thread;
 
     /// <summary>Creates a thread whose <see cref="Run"/> is overridden.</summary>
     public Thread()
     {
     }
-
-    /// <summary>Creates a thread that runs <paramref name="runnable"/>.</summary>
-    public Thread(Action runnable) => _runnable = runnable;
 
     /// <summary>JNI activation constructor.</summary>
     protected Thread(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
@@ -32,8 +28,10 @@ public class Thread : Object
     /// <summary>Gets whether the thread was started and has not ended.</summary>
     public bool IsAlive => _thread?.IsAlive == true;
 
-    /// <summary>The thread body; runs the runnable given to the constructor.</summary>
-    public virtual void Run() => _runnable?.Invoke();
+    /// <summary>The thread body, overridden by subclasses.</summary>
+    public virtual void Run()
+    {
+    }
 
     /// <summary>
     /// Starts the thread (a background thread); an exception escaping <see cref="Run"/> is logged. Returns once

@@ -4,8 +4,4 @@ namespace Android.Views.Accessibility;
 /// <summary>An accessibility event.</summary>
 public class AccessibilityEvent : Java.Lang.Object
 {
-    /// <summary>Creates the event.</summary>
-    public AccessibilityEvent()
-    {
-    }
 }

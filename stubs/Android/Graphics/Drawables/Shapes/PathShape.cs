@@ -7,14 +7,5 @@ public class PathShape : Shape
     /// <summary>Creates the shape.</summary>
     public PathShape(Path path, float stdWidth, float stdHeight)
     {
-        Path = path;
-        StdWidth = stdWidth;
-        StdHeight = stdHeight;
     }
-
-    internal Path Path { get; }
-
-    internal float StdWidth { get; }
-
-    internal float StdHeight { get; }
 }
