@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
@@ -45,15 +47,7 @@ namespace Esri.ArcGISRuntime.UI
         public Color Color
         {
             get { return _color; }
-            set
-            {
-                if (_color != value)
-                {
-                    _color = value;
-                    CoreBackgroundGrid.Color = value.FromColorToCore();
-                    OnPropertyChanged();
-                }
-            }
+            set { Set(ref _color, value, v => CoreBackgroundGrid.Color = v.FromColorToCore()); }
         }
 
         /// <summary>
@@ -62,15 +56,7 @@ namespace Esri.ArcGISRuntime.UI
         public Color GridLineColor
         {
             get { return _gridLineColor; }
-            set
-            {
-                if (_gridLineColor != value)
-                {
-                    _gridLineColor = value;
-                    CoreBackgroundGrid.LineColor = value.FromColorToCore();
-                    OnPropertyChanged();
-                }
-            }
+            set { Set(ref _gridLineColor, value, v => CoreBackgroundGrid.LineColor = v.FromColorToCore()); }
         }
 
         /// <summary>
@@ -79,15 +65,7 @@ namespace Esri.ArcGISRuntime.UI
         public double GridLineWidth
         {
             get { return _gridLineWidth; }
-            set
-            {
-                if (_gridLineWidth != value)
-                {
-                    _gridLineWidth = value;
-                    CoreBackgroundGrid.LineWidth = value;
-                    OnPropertyChanged();
-                }
-            }
+            set { Set(ref _gridLineWidth, value, v => CoreBackgroundGrid.LineWidth = v); }
         }
 
         /// <summary>
@@ -96,19 +74,19 @@ namespace Esri.ArcGISRuntime.UI
         public double GridSize
         {
             get { return _gridSize; }
-            set
-            {
-                if (_gridSize != value)
-                {
-                    _gridSize = value;
-                    CoreBackgroundGrid.GridSize = value;
-                    OnPropertyChanged();
-                }
-            }
+            set { Set(ref _gridSize, value, v => CoreBackgroundGrid.GridSize = v); }
         }
 
-        private void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        // Keeps a changed value, hands it on to the engine's grid, then raises PropertyChanged.
+        private void Set<T>(ref T field, T value, Action<T> toCore, [CallerMemberName] string propertyName = null)
         {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return;
+            }
+
+            field = value;
+            toCore(value);
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
