@@ -53,16 +53,19 @@ namespace MapViewExample
             }
 
             // The graphic is 10 km east of the centre: 378 pixels right of it at 26.458 m per pixel, off the view.
-            // Centre the map on it, then identify at the centre and where nothing is.
+            // The centre is the middle of the area the view insets leave free: the attribution bar's height is part of
+            // the bottom inset, so it is half the bar's height above the middle of the view.
+            // Centre the map on the graphic, then identify at the centre and where nothing is.
             var graphicOnScreen = Ui(() => mapView.LocationToScreen(new MapPoint(10000, 0, SpatialReferences.WebMercator)));
             Console.WriteLine($"graphic: on screen at ({graphicOnScreen.X:F1}, {graphicOnScreen.Y:F1})");
             Ui(() => { mapView.SetViewpointCenterAsync(new MapPoint(10000, 0, SpatialReferences.WebMercator)); return true; });
-            var hits = UiAsync(() => mapView.IdentifyGraphicsOverlayAsync(overlay, new Android.Graphics.PointF(200, 150), 5, false));
+            var centre = Ui(() => mapView.LocationToScreen(new MapPoint(10000, 0, SpatialReferences.WebMercator)));
+            var hits = UiAsync(() => mapView.IdentifyGraphicsOverlayAsync(overlay, centre, 5, false));
             var misses = UiAsync(() => mapView.IdentifyGraphicsOverlayAsync(overlay, new Android.Graphics.PointF(20, 20), 5, false));
-            Console.WriteLine($"identify: {hits.Graphics.Count} graphic(s) at the centre, {misses.Graphics.Count} at (20, 20)");
+            Console.WriteLine($"identify: {hits.Graphics.Count} graphic(s) at the centre ({centre.X:F1}, {centre.Y:F1}), {misses.Graphics.Count} at (20, 20)");
 
             // A drag of 100 pixels to the right pans the map 100 pixels' worth of metres to the west.
-            var before = Ui(() => mapView.ScreenToLocation(new Android.Graphics.PointF(200, 150)));
+            var before = Ui(() => mapView.ScreenToLocation(centre));
             Send(mapView, MotionEventActions.Down, 2000, 100, 150);
             for (int i = 1; i <= 5; i++)
             {
@@ -70,7 +73,7 @@ namespace MapViewExample
             }
             Send(mapView, MotionEventActions.Up, 2400, 200, 150);
             WaitFor(() => !mapView.IsNavigating);
-            var after = Ui(() => mapView.ScreenToLocation(new Android.Graphics.PointF(200, 150)));
+            var after = Ui(() => mapView.ScreenToLocation(centre));
             Console.WriteLine($"drag: centre moved from x {before.X:F1} to x {after.X:F1} ({before.X - after.X:F1} m)");
 
             // A scene view with a camera 10 km above (0, 0) looking straight down.

@@ -24,6 +24,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         private double _pendingPadding;
         private bool _pendingKeepsRotation;
         private CoreImage _magnifier;
+        private CoreInsets _viewInsets = new CoreInsets(0, 0, 0, 0);
         private ICoreCallback_MapView_ScaleChanged _scaleChanged;
         private ICoreCallback_MapView_RotationChanged _rotationChanged;
 
@@ -102,8 +103,20 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Gets the location display.</summary>
         public CoreLocationDisplay LocationDisplay { get; } = new CoreLocationDisplay();
 
-        /// <summary>Gets or sets the view insets in DIPs.</summary>
-        public CoreInsets ViewInsets { get; set; } = new CoreInsets(0, 0, 0, 0);
+        /// <summary>Gets or sets the view insets in DIPs; the centre shows in the middle of the area they leave free.</summary>
+        public CoreInsets ViewInsets
+        {
+            get => _viewInsets;
+            set
+            {
+                var old = _viewInsets;
+                _viewInsets = value;
+                if (Ready && (old.Left, old.Right, old.Top, old.Bottom) != (value.Left, value.Right, value.Top, value.Bottom))
+                {
+                    OnViewChanged();
+                }
+            }
+        }
 
         /// <summary>Gets or sets whether the magnifier may be shown.</summary>
         public bool MagnifierEnabled { get; set; }
@@ -145,7 +158,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
                 return null;
             }
 
-            Offset(screenPoint.X - Width / 2.0, screenPoint.Y - Height / 2.0, UnitsPerPixel(_scale), _rotation, out double ox, out double oy);
+            Offset(screenPoint.X - CenterX, screenPoint.Y - CenterY, UnitsPerPixel(_scale), _rotation, out double ox, out double oy);
             return new CorePoint(_cx + ox, _cy + oy, SpatialReference);
         }
 
@@ -157,8 +170,8 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             {
                 double upp = UnitsPerPixel(_scale), r = -_rotation * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
                 double ox = (p.X - _cx) / upp, oy = (p.Y - _cy) / upp;
-                result.X = Width / 2.0 + ox * c - oy * s;
-                result.Y = Height / 2.0 - ox * s - oy * c;
+                result.X = CenterX + ox * c - oy * s;
+                result.Y = CenterY - ox * s - oy * c;
             }
 
             return result;
@@ -292,6 +305,11 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             oy = unitsPerPixel * (-dx * s - dy * c);
         }
 
+        // The screen point (pixels) of the centre: the middle of the area that the insets (DIPs) leave free.
+        private double CenterX => (Width + (ViewInsets.Left - ViewInsets.Right) * ScreenScale) / 2;
+
+        private double CenterY => (Height + (ViewInsets.Top - ViewInsets.Bottom) * ScreenScale) / 2;
+
         // Map units per pixel at a scale: metres per pixel = metres per DIP / ScreenScale.
         private double UnitsPerPixel(double scale) => scale / DipsPerMetre / ScreenScale / CoreSpatialReference.MetresPerUnit(SpatialReference);
 
@@ -312,7 +330,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             {
                 Navigate(() =>
                 {
-                    double dx = point.X - Width / 2.0, dy = point.Y - Height / 2.0;
+                    double dx = point.X - CenterX, dy = point.Y - CenterY;
                     Offset(dx, dy, UnitsPerPixel(_scale), _rotation, out double ox0, out double oy0);
                     Offset(dx, dy, UnitsPerPixel(scale), rotation, out double ox1, out double oy1);
                     SetView(_cx + ox0 - ox1, _cy + oy0 - oy1, scale, rotation);

@@ -201,7 +201,7 @@ namespace Esri.ArcGISRuntime.Tests
             string roads = "Roads " + new string('r', 60);
             map.OperationalLayers.Add(new FeatureLayer(new FeatureTable()) { Attribution = roads });
             map.OperationalLayers.Add(new FeatureLayer(new FeatureTable()) { Attribution = "Rivers" });
-            var view = Host.MapView(map: map);
+            var view = Host.MapView(map: map, attribution: true);
             var bar = Host.Ui(() => Child<LinearLayout>(view));
             var text = Host.Ui(() => (TextView)Child(bar, 0, 0));
 
@@ -225,22 +225,34 @@ namespace Esri.ArcGISRuntime.Tests
         }
 
         [Fact]
-        public void ViewInsetsReachTheEngineInDipsWithTheAttributionHeightAndPadTheAttributionBar()
+        public void ViewInsetsReachTheEngineInDipsWithTheAttributionHeightPadTheBarAndMoveTheCentreAndTheCalloutsRoom()
         {
             float density = DisplayMetrics.HostDensity;
             DisplayMetrics.HostDensity = 2;
             try
             {
-                var view = Host.MapView();
+                var view = Host.MapView(attribution: true);
                 var bar = Host.Ui(() => Child<LinearLayout>(view));
+                Centre(view, 0);
+                Host.Settle();
+                double poweredBy = Host.Ui(() => Child(bar, 0, 1).Height) / 2d;
+                Assert.Equal((200, 150 - poweredBy), Screen(view, 0)); // half the bar's height above the middle
+
                 Host.Ui(() => view.SetViewInsets(20, 10, 30, 40));
                 Host.Settle();
-
                 var strip = Host.Ui(() => bar.GetChildAt(0));
-                double poweredBy = Host.Ui(() => Child(bar, 0, 1).Height) / 2d;
                 var insets = Host.Ui(() => view.CoreReference.ViewInsets);
                 Assert.Equal((10d, 5d, 15d, 20 + poweredBy), (insets.Left, insets.Top, insets.Right, insets.Bottom));
                 Assert.Equal((20, 370, 260), Host.Ui(() => (strip.Left, strip.Right, strip.Bottom)));
+                var centre = (195, 135 - poweredBy); // the middle of the free area: ((400 + 20 - 30) / 2, (300 + 10 - 40 - bar) / 2)
+                Assert.Equal(centre, Screen(view, 0));
+                Centre(view, 50);
+                Assert.Equal((centre, 50d), (Screen(view, 50), Math.Round(Host.Ui(() => ((MapPoint)view.GetCurrentViewpoint(ViewpointType.CenterAndScale).TargetGeometry).X), 6)));
+                Host.UiAsync(() => view.SetViewpointCenterAsync(new MapPoint(100, 0, Wm)));
+                Assert.Equal(centre, Screen(view, 100));
+
+                var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(100, 0, Wm), new CalloutDefinition(new string('x', 200))));
+                Assert.InRange(Host.Ui(() => callout.Width), 1, 400 - 20 - 30); // within the room the insets leave
             }
             finally
             {
@@ -272,6 +284,9 @@ namespace Esri.ArcGISRuntime.Tests
 
         private static void Centre(MapView view, double x) =>
             Host.Ui(() => view.SetViewpoint(new Viewpoint(new MapPoint(x, 0, Wm), PixelPerMetre)));
+
+        private static (int, double) Screen(MapView view, double x) =>
+            Host.Ui(() => view.LocationToScreen(new MapPoint(x, 0, Wm)) is var p ? ((int)Math.Round(p.X), Math.Round(p.Y, 6)) : default);
 
         private static void Camera(SceneView view, double longitude, double altitude) =>
             Host.Ui(() => view.SetViewpointCamera(new Mapping.Camera(new MapPoint(longitude, 0, altitude, SpatialReferences.Wgs84), 0, 0, 0)));

@@ -57,12 +57,19 @@ namespace Esri.ArcGISRuntime.Tests
             Ui(() => true);
         }
 
-        /// <summary>Creates a map view showing a Web Mercator map, in a window of the given size, drawing.</summary>
-        public static MapView MapView(int width = 400, int height = 300, Map map = null)
+        /// <summary>
+        /// Creates a map view showing a Web Mercator map, in a window of the given size, drawing. Unless
+        /// <paramref name="attribution"/>, the attribution bar is hidden, so the map's centre is the middle of the view.
+        /// </summary>
+        public static MapView MapView(int width = 400, int height = 300, Map map = null, bool attribution = false)
         {
             var view = Ui(() =>
             {
                 var v = new MapView(Android.App.Application.Context) { Map = map ?? new Map(SpatialReferences.WebMercator) };
+                if (!attribution)
+                {
+                    v.IsAttributionTextVisible = false;
+                }
                 v.AttachToWindow(width, height);
                 return v;
             });

@@ -242,7 +242,7 @@ namespace Esri.ArcGISRuntime.Tests
             var names = WatchProperties(view);
             var time = new TimeExtent(DateTimeOffset.MinValue, DateTimeOffset.MaxValue);
             var grid = new Grid();
-            var options = new MapViewInteractionOptions { CanRotate = false };
+            var options = new MapViewInteractionOptions { IsRotateEnabled = false };
             var overlay = new GraphicsOverlay();
             var overlays = new GraphicsOverlayCollection();
             Host.Ui(() =>

@@ -125,12 +125,13 @@ namespace Esri.ArcGISRuntime.Tests
 
         [Theory]
         [InlineData("IsEnabled", "drag")]
-        [InlineData("CanPan", "drag")]
+        [InlineData("IsEnabled", "doubletap")]
+        [InlineData("IsPanEnabled", "drag")]
         [InlineData("Sketch", "drag")]
-        [InlineData("CanZoom", "pinch")]
-        [InlineData("CanZoom", "doubletap")]
-        [InlineData("CanZoom", "twofingertap")]
-        [InlineData("CanRotate", "twist")]
+        [InlineData("IsZoomEnabled", "pinch")]
+        [InlineData("IsZoomEnabled", "doubletap")]
+        [InlineData("IsZoomEnabled", "twofingertap")]
+        [InlineData("IsRotateEnabled", "twist")]
         [InlineData("Navigation", "twist")]
         [InlineData("CompassNavigation", "twist")]
         public void OptionsStopTheirNavigation(string option, string gesture)
@@ -141,7 +142,7 @@ namespace Esri.ArcGISRuntime.Tests
             {
                 view.InteractionOptions = new MapViewInteractionOptions
                 {
-                    IsEnabled = option != "IsEnabled", CanPan = option != "CanPan", CanZoom = option != "CanZoom", CanRotate = option != "CanRotate",
+                    IsEnabled = option != "IsEnabled", IsPanEnabled = option != "IsPanEnabled", IsZoomEnabled = option != "IsZoomEnabled", IsRotateEnabled = option != "IsRotateEnabled",
                 };
                 view.SketchEditor.DisableNavigationOnPointerMove = option == "Sketch";
                 view.LocationDisplay.IsEnabled = true;

@@ -8,14 +8,23 @@ namespace Esri.ArcGISRuntime.UI
         /// </summary>
         public bool IsEnabled { get; set; } = true;
 
-        /// <summary>Gets or sets a value indicating whether the user can pan the map. Default true.</summary>
-        public bool CanPan { get; set; } = true;
+        /// <summary>Gets or sets a value indicating whether panning is switched on. Default true.</summary>
+        public bool IsPanEnabled { get; set; } = true;
 
-        /// <summary>Gets or sets a value indicating whether the user can zoom the map. Default true.</summary>
-        public bool CanZoom { get; set; } = true;
+        /// <summary>Gets a value indicating whether the user can pan the map: <see cref="IsEnabled"/> and <see cref="IsPanEnabled"/>.</summary>
+        public bool CanPan => IsEnabled && IsPanEnabled;
 
-        /// <summary>Gets or sets a value indicating whether the user can rotate the map. Default true.</summary>
-        public bool CanRotate { get; set; } = true;
+        /// <summary>Gets or sets a value indicating whether zooming is switched on. Default true.</summary>
+        public bool IsZoomEnabled { get; set; } = true;
+
+        /// <summary>Gets a value indicating whether the user can zoom the map: <see cref="IsEnabled"/> and <see cref="IsZoomEnabled"/>.</summary>
+        public bool CanZoom => IsEnabled && IsZoomEnabled;
+
+        /// <summary>Gets or sets a value indicating whether rotating is switched on. Default true.</summary>
+        public bool IsRotateEnabled { get; set; } = true;
+
+        /// <summary>Gets a value indicating whether the user can rotate the map: <see cref="IsEnabled"/> and <see cref="IsRotateEnabled"/>.</summary>
+        public bool CanRotate => IsEnabled && IsRotateEnabled;
 
         /// <summary>
         /// Gets or sets a value indicating whether a flick keeps the map moving after the finger lifts. Default true.
@@ -32,8 +41,11 @@ namespace Esri.ArcGISRuntime.UI
         /// </summary>
         public bool AllowMagnifierToPan { get; set; } = true;
 
-        /// <summary>Gets or sets a value indicating whether the mouse wheel zooms. Default true.</summary>
-        public bool CanMouseWheelZoom { get; set; } = true;
+        /// <summary>Gets or sets a value indicating whether mouse wheel zooming is switched on. Default true.</summary>
+        public bool IsMouseWheelZoomEnabled { get; set; } = true;
+
+        /// <summary>Gets a value indicating whether the mouse wheel zooms: <see cref="IsEnabled"/> and <see cref="IsMouseWheelZoomEnabled"/>.</summary>
+        public bool CanMouseWheelZoom => IsEnabled && IsMouseWheelZoomEnabled;
 
         /// <summary>
         /// Gets or sets a value indicating whether a rotation gesture that ends within

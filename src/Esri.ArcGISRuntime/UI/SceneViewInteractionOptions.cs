@@ -8,11 +8,17 @@ namespace Esri.ArcGISRuntime.UI
         /// </summary>
         public bool IsEnabled { get; set; } = true;
 
-        /// <summary>Gets or sets a value indicating whether the user can zoom the scene. Default true.</summary>
-        public bool CanZoom { get; set; } = true;
+        /// <summary>Gets or sets a value indicating whether zooming is switched on. Default true.</summary>
+        public bool IsZoomEnabled { get; set; } = true;
 
-        /// <summary>Gets or sets a value indicating whether the mouse wheel zooms. Default true.</summary>
-        public bool CanMouseWheelZoom { get; set; } = true;
+        /// <summary>Gets a value indicating whether the user can zoom the scene: <see cref="IsEnabled"/> and <see cref="IsZoomEnabled"/>.</summary>
+        public bool CanZoom => IsEnabled && IsZoomEnabled;
+
+        /// <summary>Gets or sets a value indicating whether mouse wheel zooming is switched on. Default true.</summary>
+        public bool IsMouseWheelZoomEnabled { get; set; } = true;
+
+        /// <summary>Gets a value indicating whether the mouse wheel zooms: <see cref="IsEnabled"/> and <see cref="IsMouseWheelZoomEnabled"/>.</summary>
+        public bool CanMouseWheelZoom => IsEnabled && IsMouseWheelZoomEnabled;
 
         /// <summary>
         /// Gets or sets a value indicating whether a flick keeps the camera moving after the finger lifts. Default true.

@@ -511,8 +511,8 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 {
                     var scaleValue = GetScaleFactor();
                     var controlSize = new System.Drawing.Size(
-                        MeasuredWidth - (int)Math.Round(ViewInsetsLeft * scaleValue) + (int)Math.Round(ViewInsetsRight * scaleValue),
-                        MeasuredHeight - (int)Math.Round(ViewInsetsTop * scaleValue) + (int)Math.Round(ViewInsetsBottom * scaleValue));
+                        MeasuredWidth - (int)Math.Round(ViewInsetsLeft * scaleValue) - (int)Math.Round(ViewInsetsRight * scaleValue),
+                        MeasuredHeight - (int)Math.Round(ViewInsetsTop * scaleValue) - (int)Math.Round(ViewInsetsBottom * scaleValue));
 
                     _callout.Update(viewSize, controlSize, locationOnScreen, false);
                 }
