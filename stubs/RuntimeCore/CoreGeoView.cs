@@ -91,7 +91,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             set
             {
                 _isInteracting = value;
-                if (!value)
+                if (!value && !IsAnimating)
                 {
                     EndNavigation();
                 }
@@ -157,11 +157,12 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             Interlocked.Increment(ref _frameCount);
         }
 
-        /// <summary>Lets the engine do its work between frames (it notices layers added to the map or scene, completes the drawing).</summary>
+        /// <summary>Lets the engine do its work between frames (it notices layers added to the map or scene, moves a running flick on, completes the drawing).</summary>
         public void Pulse()
         {
             Interlocked.Increment(ref _pulseCount);
             SyncLayers();
+            OnPulse();
             SetDrawStatus(CoreDrawStatus.Completed);
         }
 
@@ -267,6 +268,14 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         // Applies the viewpoint set last, once the view can.
         internal abstract void ApplyPendingViewpoint();
 
+        // Whether the engine moves the view on its own (a flick), so that a navigation goes on after the interaction.
+        internal virtual bool IsAnimating => false;
+
+        // Called on each frame pulse.
+        internal virtual void OnPulse()
+        {
+        }
+
         // Called on each resize and frame.
         internal virtual void OnSizeOrDraw()
         {
@@ -282,7 +291,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         // Raises DrawRequested.
         internal void RequestDraw() => _drawRequested?.DrawRequested();
 
-        // Runs a navigation step between NavigationChanged(true) and, unless interacting, NavigationChanged(false).
+        // Runs a navigation step between NavigationChanged(true) and, unless interacting or animating, NavigationChanged(false).
         internal CoreTask Navigate(Action change)
         {
             if (!IsNavigating)
@@ -301,7 +310,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             }
             finally
             {
-                if (!_isInteracting)
+                if (!_isInteracting && !IsAnimating)
                 {
                     EndNavigation();
                 }
@@ -389,7 +398,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             }
         }
 
-        private void EndNavigation()
+        internal void EndNavigation()
         {
             if (IsNavigating)
             {

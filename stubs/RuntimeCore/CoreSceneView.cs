@@ -15,6 +15,7 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
     {
         private const double DefaultAltitude = 1.5e7;
         private const double NearClipDistance = 1;
+        private readonly object _flickSync = new object();
         private CoreScene _scene;
         private CorePoint _location = new CorePoint(0, 0, DefaultAltitude);
         private double _heading;
@@ -25,6 +26,8 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         private V? _origin;
         private double _originX;
         private double _originY;
+        private double _flickX;
+        private double _flickY;
         private bool _memoryRequested;
         private ICoreCallback_SceneView_TotalMemoryRequestCallback _totalMemoryRequest;
 
@@ -225,23 +228,15 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             _origin = origin == null || !Ready ? null : Hit(origin.X, origin.Y);
             _originX = origin?.X ?? 0;
             _originY = origin?.Y ?? 0;
+            _flickX = _flickY = 0;
         }
 
-        /// <summary>Moves the camera so that the origin follows the finger by the pixel translation.</summary>
+        /// <summary>Moves the camera so that the origin follows the finger by the pixel translation; a flick repeats the last one.</summary>
         public void InteractionUpdatePanOrigin(double translateX, double translateY)
         {
-            if (_origin is V origin)
-            {
-                Navigate(() =>
-                {
-                    _originX += translateX;
-                    _originY += translateY;
-                    if (Hit(_originX, _originY) is V under)
-                    {
-                        SetCamera(Eye + origin - under, _heading, _pitch, _roll);
-                    }
-                });
-            }
+            _flickX = translateX;
+            _flickY = translateY;
+            PanOrigin(translateX, translateY);
         }
 
         /// <summary>Turns the camera about the origin by heading and pitch deltas (pitch clamped to 0..180).</summary>
@@ -270,11 +265,19 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Moves the camera away from the surface point under <paramref name="point"/> by a factor.</summary>
         public void InteractionZoomOutAnimated(CoreCoordinate2D point, double zoomFactor) => InteractionZoomInAnimated(point, 1 / zoomFactor);
 
-        /// <summary>Starts a flick.</summary>
+        /// <summary>Starts a flick: from the next frame pulse on, the last pan step is applied again, smaller each frame.</summary>
         public void InteractionActivateFlick() => IsFlickActive = true;
 
-        /// <summary>Stops a flick.</summary>
-        public void InteractionCancelFlick() => IsFlickActive = false;
+        /// <summary>Stops a flick at once, which ends its navigation.</summary>
+        public void InteractionCancelFlick()
+        {
+            lock (_flickSync)
+            {
+                StopFlick();
+            }
+        }
+
+        internal override bool IsAnimating => IsFlickActive;
 
         internal override CorePoint ToSurface(CoreCoordinate2D screenPoint, out double unitsPerDip)
         {
@@ -309,6 +312,24 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             SetCamera(target - forward * distance, heading, _pitch, _roll);
         }
 
+        // Applies a running flick's step, then makes it a tenth smaller; the flick stops once the step is under a pixel.
+        internal override void OnPulse()
+        {
+            lock (_flickSync)
+            {
+                if (IsFlickActive && Math.Sqrt(_flickX * _flickX + _flickY * _flickY) >= 1)
+                {
+                    PanOrigin(_flickX, _flickY);
+                    _flickX *= 0.9;
+                    _flickY *= 0.9;
+                }
+                else
+                {
+                    StopFlick();
+                }
+            }
+        }
+
         internal override void OnSizeOrDraw()
         {
             if (!_memoryRequested && _totalMemoryRequest != null)
@@ -337,6 +358,33 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             var eye = Eye;
             double t = -eye.Z / ray.Z;
             return t > 0 && !double.IsInfinity(t) ? eye + ray * t : (V?)null;
+        }
+
+        // Ends a running flick and its navigation.
+        private void StopFlick()
+        {
+            if (IsFlickActive)
+            {
+                IsFlickActive = false;
+                EndNavigation();
+            }
+        }
+
+        // Moves the camera so that the origin moves on by the pixel translation.
+        private void PanOrigin(double translateX, double translateY)
+        {
+            if (_origin is V origin)
+            {
+                Navigate(() =>
+                {
+                    _originX += translateX;
+                    _originY += translateY;
+                    if (Hit(_originX, _originY) is V under)
+                    {
+                        SetCamera(Eye + origin - under, _heading, _pitch, _roll);
+                    }
+                });
+            }
         }
 
         private void ZoomTo(V? target, double factor)

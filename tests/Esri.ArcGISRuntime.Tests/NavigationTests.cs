@@ -188,17 +188,26 @@ namespace Esri.ArcGISRuntime.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void SceneDragPansWithTheFingerAndAFastReleaseFlicksWhenEnabledTillTouchDown(bool flick)
+        public void SceneDragPansWithTheFingerAndAFastReleaseFlicksWhenEnabledTillItDiesOutOrATouchDown(bool flick)
         {
             var view = Host.SceneView();
             Host.Ui(() => view.InteractionOptions = new SceneViewInteractionOptions { IsFlickEnabled = flick });
             var ground = Host.Ui(() => view.ScreenToBaseSurface(new PointF(100, 150)));
-            Fling(view, 20);
-            var screen = Host.Ui(() => view.LocationToScreen(ground));
-            Assert.Equal((200.0, 150.0), (Math.Round(screen.X, 3), Math.Round(screen.Y, 3)));
-            Assert.Equal(flick, Host.Ui(() => view.CoreReference.IsFlickActive));
-            Host.Touch(view, Down, 2000, 100, 150);
-            Assert.False(Host.Ui(() => view.CoreReference.IsFlickActive));
+            Func<double> x = () => Host.Ui(() => Math.Round(view.LocationToScreen(ground).X, 3));
+            Fling(view, 20); // lifted with the ground under (200, 150)
+            double last = double.NaN;
+            for (double now = x(); now != last; now = x())
+            {
+                last = now;
+                Host.Settle(100);
+            }
+            Assert.True(flick ? last > 300 : last == 200, $"ended at {last}");
+
+            Fling(view, 20, 3000);
+            Host.Touch(view, Down, 4000, 100, 150);
+            double stopped = x();
+            Host.Settle(100);
+            Assert.Equal(stopped, x());
         }
 
         private static MapPoint At(MapView view, float x, float y) => Host.Ui(() => view.ScreenToLocation(new PointF(x, y)));
@@ -231,15 +240,15 @@ namespace Esri.ArcGISRuntime.Tests
             }
         }
 
-        private static void Fling(View view, int step)
+        private static void Fling(View view, int step, long time = 1000)
         {
-            Host.Touch(view, Down, 1000, 100, 150);
+            Host.Touch(view, Down, time, 100, 150);
             for (int i = 1; i <= 5; i++)
             {
-                Host.Touch(view, Move, 1000 + 20 * i, 100 + step * i, 150);
+                Host.Touch(view, Move, time + 20 * i, 100 + step * i, 150);
             }
 
-            Host.Touch(view, Up, 1110, 100 + step * 5, 150);
+            Host.Touch(view, Up, time + 110, 100 + step * 5, 150);
         }
 
         // Frames i: a first finger at (100, 150 + dy i), a second r + grow i px off it, turned counter-clockwise by step i degrees.
