@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Mapping;
 
@@ -30,8 +29,6 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         private CoreTimeExtent _timeExtent;
         private bool _isInteracting;
         private bool _paused = true;
-        private int _frameCount;
-        private int _pulseCount;
 
         internal CoreGeoView(int width, int height, float screenScale, CorePulseThread pulseThread)
         {
@@ -104,12 +101,6 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Gets the draw status.</summary>
         public CoreDrawStatus DrawStatus { get; private set; } = CoreDrawStatus.Completed;
 
-        /// <summary>Gets the number of frames drawn.</summary>
-        public int FrameCount => _frameCount;
-
-        /// <summary>Gets the number of pulses.</summary>
-        public int PulseCount => _pulseCount;
-
         /// <summary>Gets whether the view was disposed.</summary>
         public bool IsDisposed { get; }
 
@@ -154,13 +145,11 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
             OnSizeOrDraw();
             SyncLayers();
             SetDrawStatus(CoreDrawStatus.InProgress);
-            Interlocked.Increment(ref _frameCount);
         }
 
         /// <summary>Lets the engine do its work between frames (it notices layers added to the map or scene, moves a running flick on, completes the drawing).</summary>
         public void Pulse()
         {
-            Interlocked.Increment(ref _pulseCount);
             SyncLayers();
             OnPulse();
             SetDrawStatus(CoreDrawStatus.Completed);

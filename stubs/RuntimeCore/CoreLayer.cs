@@ -11,9 +11,6 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
         /// <summary>Gets the id unique to this instance.</summary>
         public long InstanceId { get; } = Interlocked.Increment(ref s_lastInstanceId);
 
-        /// <summary>Gets or sets the name.</summary>
-        public string Name { get; set; }
-
         /// <summary>Gets or sets the attribution text shown by views.</summary>
         public string Attribution { get; set; }
     }

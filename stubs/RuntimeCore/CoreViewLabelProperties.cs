@@ -5,7 +5,5 @@ namespace Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers
     /// <summary>How a view draws labels.</summary>
     public class CoreViewLabelProperties
     {
-        /// <summary>Gets or sets whether labels fade in and out.</summary>
-        public bool AnimationEnabled { get; set; } = true;
     }
 }

@@ -66,7 +66,7 @@ namespace Esri.ArcGISRuntime.Tests
             var p = new MapPoint(0, 0, Wm);
             Host.Ui(() =>
             {
-                Assert.Throws<ArgumentNullException>("location", () => view.ShowCalloutAt(null, new CalloutDefinition("T")));
+                Assert.Throws<ArgumentNullException>("location", () => view.ShowCalloutAt(null, new CalloutDefinition("T", null)));
                 Assert.Throws<ArgumentNullException>("definition", () => view.ShowCalloutAt(p, (CalloutDefinition)null));
                 Assert.Throws<ArgumentNullException>("location", () => view.ShowCalloutAt(null, new View(view.Context)));
                 Assert.Throws<ArgumentNullException>("calloutContent", () => view.ShowCalloutAt(p, (View)null));
@@ -82,7 +82,7 @@ namespace Esri.ArcGISRuntime.Tests
             var view = CentredMap();
             var sr = wkid == 0 ? null : new SpatialReference(wkid);
             var location = double.IsNaN(z) ? new MapPoint(x, y, sr) : new MapPoint(x, y, z, sr);
-            var callout = Show(view, () => view.ShowCalloutAt(location, new CalloutDefinition("Title")));
+            var callout = Show(view, () => view.ShowCalloutAt(location, new CalloutDefinition("Title", null)));
 
             var anchor = Host.Ui(() => callout.AnchorLocation);
             Assert.Equal((3857, anchorX, anchorY, anchorZ), (anchor.SpatialReference.Wkid, Math.Round(anchor.X, 2), Math.Round(anchor.Y, 2), anchor.Z));
@@ -100,7 +100,7 @@ namespace Esri.ArcGISRuntime.Tests
         {
             var view = CentredMap();
             Host.Ui(() => view.CalloutStyle = new CalloutStyle { LeaderPosition = position });
-            var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(x - 200, 150 - y, Wm), new CalloutDefinition("Title")));
+            var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(x - 200, 150 - y, Wm), new CalloutDefinition("Title", null)));
 
             Assert.Equal((side, x, y), Tip(callout));
         }
@@ -110,7 +110,7 @@ namespace Esri.ArcGISRuntime.Tests
         {
             var view = Host.SceneView();
             Camera(view, 0, 20000);
-            var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(0, 0, -100, SpatialReferences.Wgs84), new CalloutDefinition("Title")));
+            var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(0, 0, -100, SpatialReferences.Wgs84), new CalloutDefinition("Title", null)));
 
             Camera(view, 0, 5000); // the anchor is under the surface
             Host.WaitUntil(() => callout.Background.Alpha == 76 && callout.Visibility == ViewStates.Visible);
@@ -125,10 +125,10 @@ namespace Esri.ArcGISRuntime.Tests
         {
             var view = CentredMap();
             var overlay = new GraphicsOverlay { Renderer = new Renderer(new Symbol(Color.Blue, 16)) };
-            var square = new Polygon(new[] { new MapPoint(-50, -50), new MapPoint(50, -50), new MapPoint(50, 50), new MapPoint(-50, 50) }, Wm);
+            var square = new Polygon(new[] { new MapPoint(-50, -50, Wm), new MapPoint(50, -50, Wm), new MapPoint(50, 50, Wm), new MapPoint(-50, 50, Wm) }, Wm);
             var graphic = new Graphic(square, new Symbol(Color.Red, 12));
             overlay.Graphics.Add(graphic);
-            var definition = new CalloutDefinition(graphic) { Text = "Title" };
+            var definition = new CalloutDefinition("Title", null);
             var callout = Show(view, () => view.ShowCalloutForGeoElement(graphic, new PointF(220, 140), definition));
 
             Assert.Equal(("Bottom", 220, 140), Tip(callout));
@@ -148,10 +148,10 @@ namespace Esri.ArcGISRuntime.Tests
             {
                 "point" => new MapPoint(50, 20, Wm),
                 "envelope" => new Envelope(-50, -50, 50, 50, Wm),
-                "polyline" => new Polyline(new[] { new MapPoint(-50, 0), new MapPoint(50, 0) }, Wm),
-                _ => new Multipoint(new[] { new MapPoint(-50, 0), new MapPoint(50, 40) }, Wm),
+                "polyline" => new Polyline(new[] { new MapPoint(-50, 0, Wm), new MapPoint(50, 0, Wm) }, Wm),
+                _ => new Multipoint(new[] { new MapPoint(-50, 0, Wm), new MapPoint(50, 40, Wm) }, Wm),
             };
-            var callout = Show(view, () => view.ShowCalloutForGeoElement(new Graphic(geometry), new PointF(tapX, tapY), new CalloutDefinition("Title")));
+            var callout = Show(view, () => view.ShowCalloutForGeoElement(new Graphic(geometry, null), new PointF(tapX, tapY), new CalloutDefinition("Title", null)));
 
             Assert.Equal(("Bottom", screenX, screenY), Tip(callout));
         }
@@ -162,13 +162,13 @@ namespace Esri.ArcGISRuntime.Tests
         public void ShowCalloutForGeoElementTakesTheIconFromTheRenderers(string source, int iconWidth)
         {
             var view = CentredMap();
-            var graphic = new Graphic(new MapPoint(0, 0, Wm));
+            var graphic = new Graphic(new MapPoint(0, 0, Wm), null);
             new GraphicsOverlay { Renderer = new Renderer(new Symbol(Color.Red, 16)) }.Graphics.Add(graphic);
             var feature = new Feature(new MapPoint(0, 0, Wm));
             var table = new FeatureTable();
             table.AddFeature(feature);
             _ = new FeatureLayer(table) { Renderer = new Renderer(new Symbol(Color.Red, 20)) };
-            var definition = new CalloutDefinition("Title");
+            var definition = new CalloutDefinition("Title", null);
             Show(view, () => view.ShowCalloutForGeoElement(source == "feature layer renderer" ? feature : graphic, new PointF(200, 150), definition));
 
             Assert.Equal(iconWidth, definition.Icon.Width);
@@ -180,18 +180,13 @@ namespace Esri.ArcGISRuntime.Tests
             var view = CentredMap();
             var style = new CalloutStyle();
             Host.Ui(() => view.CalloutStyle = style);
-            var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(0, 0, Wm), new CalloutDefinition(new string('x', 60))));
+            var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(0, 0, Wm), new CalloutDefinition(new string('x', 60), null)));
 
             Host.Ui(() => style.LeaderPosition = CalloutLeaderPosition.Top);
             Host.WaitUntil(() => Leader(callout) == ("Top", 200, 150));
             Host.Ui(() => view.CalloutStyle = new CalloutStyle { BackgroundColor = Color.Red, BorderColor = Color.Blue, BorderWidth = 3, CornerRadius = 7, LeaderHeight = 20, MaxWidth = 100 });
             Host.WaitUntil(() => callout.PaddingBottom == 30); // leader, corner and border
-            Host.Ui(() =>
-            {
-                var frame = (CalloutFrameDrawable)callout.Background;
-                Assert.Equal((10, 10, 10, 120, 153), (callout.PaddingLeft, callout.PaddingTop, callout.PaddingRight, callout.Width, callout.Bottom));
-                Assert.Equal((Color.Red.ToArgb(), Color.Blue.ToArgb(), 3), (frame.FillColor.ToArgb(), frame.StrokeColor.ToArgb(), frame.StrokeWidth));
-            });
+            Assert.Equal((10, 10, 10, 120, 153), Host.Ui(() => (callout.PaddingLeft, callout.PaddingTop, callout.PaddingRight, callout.Width, callout.Bottom)));
         }
 
         [Fact]
@@ -251,7 +246,7 @@ namespace Esri.ArcGISRuntime.Tests
                 Host.UiAsync(() => view.SetViewpointCenterAsync(new MapPoint(100, 0, Wm)));
                 Assert.Equal(centre, Screen(view, 100));
 
-                var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(100, 0, Wm), new CalloutDefinition(new string('x', 200))));
+                var callout = Show(view, () => view.ShowCalloutAt(new MapPoint(100, 0, Wm), new CalloutDefinition(new string('x', 200), null)));
                 Assert.InRange(Host.Ui(() => callout.Width), 1, 400 - 20 - 30); // within the room the insets leave
             }
             finally

@@ -56,8 +56,8 @@ namespace Esri.ArcGISRuntime.Tests
         public void IdentifyGraphicsOverlayFindsTheGraphicsUnderThePointAndNothingElsewhere()
         {
             var view = Create();
-            var point = new Graphic(At(253, 150));
-            var area = new Graphic(new Polygon(new[] { At(100, 50), At(140, 50), At(140, 90), At(100, 90) }, SpatialReferences.WebMercator));
+            var point = new Graphic(At(253, 150), null);
+            var area = new Graphic(new Polygon(new[] { At(100, 50), At(140, 50), At(140, 90), At(100, 90) }, SpatialReferences.WebMercator), null);
             var overlay = AddOverlay(view, point, area);
 
             Assert.Equal(new[] { point }, Found(view, overlay, 250, 150));
@@ -69,11 +69,11 @@ namespace Esri.ArcGISRuntime.Tests
         public void IdentifyGraphicsOverlaysReturnsTheOverlaysWithHitsTopmostFirst()
         {
             var view = Create();
-            var low = new Graphic(At(250, 150));
-            var high = new Graphic(At(251, 151));
+            var low = new Graphic(At(250, 150), null);
+            var high = new Graphic(At(251, 151), null);
             var bottom = AddOverlay(view, low);
-            var top = AddOverlay(view, new Graphic(At(300, 150)), high);
-            AddOverlay(view, new Graphic(At(100, 100)));
+            var top = AddOverlay(view, new Graphic(At(300, 150), null), high);
+            AddOverlay(view, new Graphic(At(100, 100), null));
 
             var results = Host.UiAsync(() => view.IdentifyGraphicsOverlaysAsync(s_point, 5, false));
 
@@ -125,7 +125,7 @@ namespace Esri.ArcGISRuntime.Tests
             {
                 DisplayMetrics.HostDensity = density;
                 var view = Create();
-                var overlay = AddOverlay(view, new Graphic(At(256, 150, density)));
+                var overlay = AddOverlay(view, new Graphic(At(256, 150, density), null));
 
                 Assert.Equal(hit ? 1 : 0, Found(view, overlay, 250, 150, tolerance).Length);
             }
@@ -143,7 +143,7 @@ namespace Esri.ArcGISRuntime.Tests
         public void AMaximumKeepsTheTopmostElementsOfEachOverlayOrLayer(int call)
         {
             var view = Create();
-            var graphics = Enumerable.Range(0, 3).Select(i => new Graphic(At(250, 150))).ToArray();
+            var graphics = Enumerable.Range(0, 3).Select(i => new Graphic(At(250, 150), null)).ToArray();
             var features = Enumerable.Range(0, 3).Select(i => new Feature(At(250, 150))).ToArray();
             var overlay = AddOverlay(view, graphics);
             var layer = AddLayer(view, features);

@@ -109,7 +109,7 @@ namespace Esri.ArcGISRuntime.Tests
         [Fact]
         public void MapLoadsGivesItsSpatialReferenceAndLayerStatesAndIsClearedByNullAndDispose()
         {
-            var layer = new FeatureLayer(new FeatureTable()) { Name = "Parcels" };
+            var layer = new FeatureLayer(new FeatureTable());
             var map = new Map(WebMercator);
             map.OperationalLayers.Add(layer);
             var view = Host.Ui(() => new MapView(Application.Context));
@@ -157,7 +157,7 @@ namespace Esri.ArcGISRuntime.Tests
             Host.Ui(() => view.SetViewpoint(new Viewpoint(Point(1000, 2000), Scale(10))));
             var (scale, rotation, unitsPerPixel, area) = Host.Ui(() => (view.MapScale, view.MapRotation, view.UnitsPerPixel, view.VisibleArea));
             Assert.Equal((R(Scale(10)), 0, 10), (R(scale), rotation, R(unitsPerPixel)));
-            Assert.Equal(((-1000, 3500), (3000, 500)), (Xy(area.Parts[0][0]), Xy(area.Parts[0][2])));
+            Assert.Equal((true, false), (GeometryEngine.Within(Point(2999, 501), area), GeometryEngine.Within(Point(3001, 501), area)));
             var bounds = (Envelope)Host.Ui(() => view.GetCurrentViewpoint(ViewpointType.BoundingGeometry)).TargetGeometry;
             Assert.Equal((-1000, 500, 3000, 3500), (R(bounds.XMin), R(bounds.YMin), R(bounds.XMax), R(bounds.YMax)));
             Assert.Equal((1000, 2000, 10), Centre(view));
@@ -267,13 +267,8 @@ namespace Esri.ArcGISRuntime.Tests
                 core.TimeExtent = new CoreTimeExtent(DateTimeOffset.UnixEpoch, DateTimeOffset.MaxValue);
                 Assert.Equal(DateTimeOffset.UnixEpoch, view.TimeExtent.StartTime);
 
-                view.SelectionProperties.Color = Color.Red;
-                var color = (CoreRGBColor)core.SelectionProperties.Color;
-                Assert.Equal((255, 0, 0), (color.Red, color.Green, color.Blue));
-                view.Labeling.AnimationEnabled = false;
-                Assert.False(core.Labeling.AnimationEnabled);
                 view.Labeling = null;
-                Assert.True(view.Labeling.AnimationEnabled);
+                Assert.Same(core.Labeling, view.Labeling.CoreViewLabelProperties);
 
                 view.GraphicsOverlays.Add(overlay);
                 Assert.Same(overlay.CoreGraphicsOverlay, core.GraphicsOverlays[0]);

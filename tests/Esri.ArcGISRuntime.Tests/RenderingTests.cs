@@ -14,6 +14,8 @@ namespace Esri.ArcGISRuntime.Tests
 {
     public class RenderingTests
     {
+        private static int s_redraws;
+
         private sealed class TestMapView : MapView
         {
             public TestMapView() : base(Android.App.Application.Context)
@@ -23,7 +25,7 @@ namespace Esri.ArcGISRuntime.Tests
             public void Render() => RenderFrame();
         }
 
-        // A 400 x 300 map view, laid out and resumed by its rendering thread.
+        // A 400 x 300 map view, laid out and resumed by its rendering thread, which has drawn a frame.
         private static TestMapView Create(bool manual = false)
         {
             var view = Host.Ui(() =>
@@ -32,18 +34,21 @@ namespace Esri.ArcGISRuntime.Tests
                 v.AttachToWindow(400, 300);
                 return v;
             });
-            Host.WaitUntil(() => view.CoreGeoView.FrameCount > 0);
+            Host.WaitUntil(() => view.GetCoreViewSize().Width == 400 && Redraw(view) == DrawStatus.InProgress);
             return view;
         }
 
-        private static int Pulses(GeoView view) => Host.Ui(() => view.CoreGeoView.PulseCount);
-
-        private static int Frames(GeoView view) => Host.Ui(() => view.CoreGeoView.FrameCount);
-
         private static bool OnUi() => Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper;
 
-        private static void Redraw(GeoView view) =>
-            Host.Ui(() => view.SetViewpoint(new Viewpoint(new MapPoint(1000, 0, SpatialReferences.WebMercator), 5e6)));
+        // On the UI thread: moves the map, which draws a frame when the view can, and returns the draw status right
+        // after it: a drawn frame is InProgress until the engine's next pulse.
+        private static DrawStatus Redraw(GeoView view)
+        {
+            view.SetViewpoint(new Viewpoint(new MapPoint(1000 * ++s_redraws, 0, SpatialReferences.WebMercator), 5e6));
+            return view.DrawStatus;
+        }
+
+        private static void WaitForPulse(GeoView view) => Host.WaitUntil(() => view.DrawStatus == DrawStatus.Completed);
 
         [Fact]
         public void LayingOutTheViewStartsTheEngineWhichDrawsAndPulses()
@@ -52,8 +57,11 @@ namespace Esri.ArcGISRuntime.Tests
 
             Assert.NotNull(view.CoreDevice);
             Assert.Equal(new System.Drawing.Size(400, 300), Host.Ui(() => view.GetCoreViewSize()));
-            int pulses = Pulses(view);
-            Host.WaitUntil(() => view.CoreGeoView.PulseCount >= pulses + 3);
+            for (int i = 0; i < 3; i++)
+            {
+                WaitForPulse(view);
+                Host.WaitUntil(() => Redraw(view) == DrawStatus.InProgress);
+            }
         }
 
         [Theory]
@@ -101,17 +109,18 @@ namespace Esri.ArcGISRuntime.Tests
 
             Host.Ui(() => view.IsManualRendering = true);
             Host.Settle(50);
-            int pulses = Pulses(view);
+            Assert.Equal(DrawStatus.InProgress, Host.Ui(() => Redraw(view)));
             Host.Settle(100);
-            Assert.Equal(pulses, Pulses(view));
+            Assert.Equal(DrawStatus.InProgress, Host.Ui(() => view.DrawStatus)); // no pulse completes it
 
             Host.Ui(() => view.Render());
-            Host.WaitUntil(() => view.CoreGeoView.PulseCount == pulses + 1);
+            WaitForPulse(view);
+            Assert.Equal(DrawStatus.InProgress, Host.Ui(() => Redraw(view)));
             Host.Settle(100);
-            Assert.Equal(pulses + 1, Pulses(view));
+            Assert.Equal(DrawStatus.InProgress, Host.Ui(() => view.DrawStatus)); // RenderFrame pulsed once
 
             Host.Ui(() => view.IsManualRendering = false);
-            Host.WaitUntil(() => view.CoreGeoView.PulseCount >= pulses + 4);
+            WaitForPulse(view);
         }
 
         [Fact]
@@ -119,15 +128,15 @@ namespace Esri.ArcGISRuntime.Tests
         {
             var view = Create();
 
+            WaitForPulse(view);
+
             Host.Ui(() => view.DetachFromWindow());
             Assert.True(Host.Ui(() => view.CoreGeoView.IsPaused()));
-            int frames = Frames(view);
-            Redraw(view);
-            Assert.Equal(frames, Frames(view));
+            Assert.Equal(DrawStatus.Completed, Host.Ui(() => Redraw(view))); // nothing drawn
 
             Host.Settle(50);
             Host.Ui(() => view.AttachToWindow(400, 300));
-            Host.WaitUntil(() => !view.CoreGeoView.IsPaused() && view.CoreGeoView.FrameCount > frames);
+            Host.WaitUntil(() => !view.CoreGeoView.IsPaused() && Redraw(view) == DrawStatus.InProgress);
         }
 
         [Fact]
@@ -164,9 +173,7 @@ namespace Esri.ArcGISRuntime.Tests
             Host.WaitUntil(() => events.Count == 2);
             Assert.Equal(DrawStatus.Completed, Host.Ui(() => view.DrawStatus));
 
-            int frames = Frames(view);
-            Redraw(view);
-            Assert.Equal(frames + 1, Frames(view));
+            Assert.Equal(DrawStatus.InProgress, Host.Ui(() => Redraw(view)));
             Host.WaitUntil(() => events.Count == 4);
             Assert.Equal(DrawStatus.InProgress, Host.Ui(() => view.DrawStatus));
             Assert.Equal(new[] { "DrawStatus@True", "Completed@True", "DrawStatus@True", "InProgress@True" }, Host.Ui(() => events.ToArray()));

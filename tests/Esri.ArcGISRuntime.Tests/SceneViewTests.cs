@@ -41,7 +41,7 @@ namespace Esri.ArcGISRuntime.Tests
         [Fact]
         public void SceneLoadsGivesItsSpatialReferenceAndIsClearedByNullAndDispose()
         {
-            var layer = new FeatureLayer(new FeatureTable()) { Name = "Roads" };
+            var layer = new FeatureLayer(new FeatureTable());
             var scene = new Scene(SpatialReferences.Wgs84);
             scene.OperationalLayers.Add(layer);
             var states = new List<LayerViewStateChangedEventArgs>();

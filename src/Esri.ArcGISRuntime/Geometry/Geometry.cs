@@ -60,10 +60,5 @@ namespace Esri.ArcGISRuntime.Geometry
             var sr = spatialReference?.CoreSpatialReference;
             return new List<IReadOnlyList<CorePoint>> { points.Select(p => ToCorePoint(p, sr)).ToList() };
         }
-
-        internal static IReadOnlyList<IReadOnlyList<MapPoint>> FromCoreParts(IReadOnlyList<IReadOnlyList<CorePoint>> parts)
-        {
-            return parts.Select(part => (IReadOnlyList<MapPoint>)part.Select(MapPoint.CreateFromCore).ToList()).ToList();
-        }
     }
 }

@@ -37,25 +37,12 @@ namespace Esri.ArcGISRuntime.Geometry
         }
 
         /// <summary>
-        /// Returns true if the point <paramref name="geometry1"/> lies within <paramref name="geometry2"/>: inside a polygon
-        /// (even-odd rule over all rings) or an envelope, or equal to a point.
+        /// Returns true if the point <paramref name="geometry1"/> lies within the polygon (even-odd rule over all rings) or
+        /// envelope <paramref name="geometry2"/>.
         /// </summary>
-        /// <exception cref="NotSupportedException"><paramref name="geometry1"/> is not a <see cref="MapPoint"/>.</exception>
         public static bool Within(Geometry geometry1, Geometry geometry2)
         {
-            if (geometry1 == null || geometry2 == null)
-            {
-                throw new ArgumentNullException(geometry1 == null ? nameof(geometry1) : nameof(geometry2));
-            }
-
-            if (!(Project(geometry1, geometry2.SpatialReference).CoreGeometry is CorePoint point))
-            {
-                throw new NotSupportedException("Within supports a point as the first geometry.");
-            }
-
-            return geometry2.CoreGeometry is CorePoint other
-                ? point.X == other.X && point.Y == other.Y
-                : ContainsCore(geometry2.CoreGeometry, point);
+            return ContainsCore(geometry2.CoreGeometry, (CorePoint)Project(geometry1, geometry2.SpatialReference).CoreGeometry);
         }
 
         /// <summary>
@@ -163,8 +150,8 @@ namespace Esri.ArcGISRuntime.Geometry
             }
 
             var corePoint = ((MapPoint)Project(point, geometry.SpatialReference)).CorePoint;
-            var nearest = NearestCore(geometry.CoreGeometry, corePoint, onSegments, out double distance);
-            return nearest == null ? null : new ProximityResult(MapPoint.CreateFromCore(nearest), distance);
+            var nearest = NearestCore(geometry.CoreGeometry, corePoint, onSegments, out _);
+            return nearest == null ? null : new ProximityResult(MapPoint.CreateFromCore(nearest));
         }
 
         // Segments between consecutive vertices: of polyline parts, of polygon rings and the envelope outline (both closed

@@ -9,14 +9,6 @@ namespace Esri.ArcGISRuntime.Geometry
     public class MapPoint : Geometry
     {
         /// <summary>
-        /// Creates a 2D point without a spatial reference.
-        /// </summary>
-        public MapPoint(double x, double y)
-            : this(x, y, null)
-        {
-        }
-
-        /// <summary>
         /// Creates a 2D point in <paramref name="spatialReference"/>.
         /// </summary>
         public MapPoint(double x, double y, SpatialReference spatialReference)

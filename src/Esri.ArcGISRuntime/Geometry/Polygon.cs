@@ -23,11 +23,6 @@ namespace Esri.ArcGISRuntime.Geometry
         {
         }
 
-        /// <summary>
-        /// Gets the rings, each a list of vertices.
-        /// </summary>
-        public IReadOnlyList<IReadOnlyList<MapPoint>> Parts => FromCoreParts(((CorePolygon)CoreGeometry).Parts);
-
         internal static Polygon CreateFromCore(CorePolygon core)
         {
             return WrapperCache.GetOrCreate(core, () => new Polygon(core));

@@ -5,20 +5,14 @@ namespace Esri.ArcGISRuntime.Geometry
     /// </summary>
     public class ProximityResult
     {
-        internal ProximityResult(MapPoint coordinate, double distance)
+        internal ProximityResult(MapPoint coordinate)
         {
             Coordinate = coordinate;
-            Distance = distance;
         }
 
         /// <summary>
         /// Gets the nearest coordinate found.
         /// </summary>
         public MapPoint Coordinate { get; }
-
-        /// <summary>
-        /// Gets the planar distance from the input point to <see cref="Coordinate"/>, in the geometry's units.
-        /// </summary>
-        public double Distance { get; }
     }
 }

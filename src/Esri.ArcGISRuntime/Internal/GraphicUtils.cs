@@ -14,13 +14,5 @@ namespace Esri.ArcGISRuntime.Internal
         {
             return new CoreRGBColor(color.R, color.G, color.B, color.A);
         }
-
-        /// <summary>
-        /// Returns the <see cref="System.Drawing.Color"/> of an engine color (as <see cref="ColorUtils.FromCoreToPlatformColor"/>).
-        /// </summary>
-        internal static System.Drawing.Color FromCoreToColor(this CoreColor color)
-        {
-            return ColorUtils.FromCoreToPlatformColor(color);
-        }
     }
 }

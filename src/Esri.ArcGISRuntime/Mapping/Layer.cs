@@ -16,15 +16,6 @@ namespace Esri.ArcGISRuntime.Mapping
         internal CoreLayer CoreLayer { get; }
 
         /// <summary>
-        /// Gets or sets the name of the layer.
-        /// </summary>
-        public string Name
-        {
-            get { return CoreLayer.Name; }
-            set { CoreLayer.Name = value; }
-        }
-
-        /// <summary>
         /// Gets or sets the attribution (credits) of the layer's data, shown in the view's attribution bar.
         /// </summary>
         public string Attribution

@@ -44,11 +44,6 @@ namespace Esri.ArcGISRuntime.Mapping
         /// </summary>
         public double TargetScale => CoreViewpoint.TargetScale;
 
-        /// <summary>
-        /// Gets the rotation in degrees.
-        /// </summary>
-        public double Rotation => CoreViewpoint.Rotation;
-
         internal static Viewpoint CreateFromCore(CoreViewpoint core)
         {
             return WrapperCache.GetOrCreate(core, () => new Viewpoint(core));

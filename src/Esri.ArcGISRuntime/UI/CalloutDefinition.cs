@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Esri.ArcGISRuntime.Data;
 using Esri.ArcGISRuntime.Symbology;
 
 namespace Esri.ArcGISRuntime.UI
@@ -12,33 +11,14 @@ namespace Esri.ArcGISRuntime.UI
     public class CalloutDefinition
     {
         /// <summary>
-        /// Initializes a new definition with a title.
-        /// </summary>
-        /// <param name="text">The title.</param>
-        public CalloutDefinition(string text)
-            : this(text, null)
-        {
-        }
-
-        /// <summary>
         /// Initializes a new definition with a title and a detail line.
         /// </summary>
         /// <param name="text">The title.</param>
-        /// <param name="detailText">The detail text shown under the title.</param>
+        /// <param name="detailText">The detail text shown under the title, or null for none.</param>
         public CalloutDefinition(string text, string detailText)
         {
             Text = text;
             DetailText = detailText;
-        }
-
-        /// <summary>
-        /// Initializes a new definition for a geo-element, with no text; the element is kept as the <see cref="Tag"/>.
-        /// </summary>
-        /// <param name="geoElement">The element the callout is about.</param>
-        /// <exception cref="ArgumentNullException"><paramref name="geoElement"/> is null.</exception>
-        public CalloutDefinition(GeoElement geoElement)
-        {
-            Tag = geoElement ?? throw new ArgumentNullException(nameof(geoElement));
         }
 
         /// <summary>

@@ -10,26 +10,10 @@ namespace Esri.ArcGISRuntime.UI
     internal sealed class CalloutFrameDrawable : Drawable
     {
         /// <summary>
-        /// Initializes a new frame drawable.
+        /// Initializes a new frame drawable (with no renderer here, the outline, colors and width are not kept).
         /// </summary>
         internal CalloutFrameDrawable(PathShape shape, Android.Graphics.Color fillColor, Android.Graphics.Color strokeColor, int strokeWidth)
         {
-            Shape = shape;
-            FillColor = fillColor;
-            StrokeColor = strokeColor;
-            StrokeWidth = strokeWidth;
         }
-
-        /// <summary>Gets the outline of the frame.</summary>
-        internal PathShape Shape { get; }
-
-        /// <summary>Gets the fill color.</summary>
-        internal Android.Graphics.Color FillColor { get; }
-
-        /// <summary>Gets the outline color.</summary>
-        internal Android.Graphics.Color StrokeColor { get; }
-
-        /// <summary>Gets the outline width, in pixels.</summary>
-        internal int StrokeWidth { get; }
     }
 }

@@ -11,19 +11,10 @@ namespace Esri.ArcGISRuntime.UI
     public class Graphic : GeoElement
     {
         /// <summary>
-        /// Initializes a new graphic with no symbol of its own (its overlay's renderer gives one).
-        /// </summary>
-        /// <param name="geometry">The shape and location of the graphic.</param>
-        public Graphic(Geometry.Geometry geometry)
-            : this(geometry, null)
-        {
-        }
-
-        /// <summary>
         /// Initializes a new graphic.
         /// </summary>
         /// <param name="geometry">The shape and location of the graphic.</param>
-        /// <param name="symbol">The symbol to draw it with.</param>
+        /// <param name="symbol">The symbol to draw it with; null lets the overlay's renderer choose.</param>
         public Graphic(Geometry.Geometry geometry, Symbol symbol)
         {
             CoreGraphic = new CoreGraphic(geometry?.CoreGeometry);

@@ -1,4 +1,3 @@
-using System.Drawing;
 using Esri.ArcGISRuntime.Internal;
 using Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers;
 
@@ -15,15 +14,6 @@ namespace Esri.ArcGISRuntime.UI
         }
 
         internal CoreSelectionProperties CoreSelectionProperties { get; }
-
-        /// <summary>
-        /// Gets or sets the color of the selection outline.
-        /// </summary>
-        public Color Color
-        {
-            get { return CoreSelectionProperties.Color.FromCoreToColor(); }
-            set { CoreSelectionProperties.Color = value.FromColorToCore(); }
-        }
 
         internal static SelectionProperties CreateFromCore(CoreSelectionProperties core)
         {

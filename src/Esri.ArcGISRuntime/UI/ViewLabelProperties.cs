@@ -15,15 +15,6 @@ namespace Esri.ArcGISRuntime.UI
 
         internal CoreViewLabelProperties CoreViewLabelProperties { get; }
 
-        /// <summary>
-        /// Gets or sets whether labels fade in and out when they appear and disappear.
-        /// </summary>
-        public bool AnimationEnabled
-        {
-            get { return CoreViewLabelProperties.AnimationEnabled; }
-            set { CoreViewLabelProperties.AnimationEnabled = value; }
-        }
-
         internal static ViewLabelProperties CreateFromCore(CoreViewLabelProperties core)
         {
             return WrapperCache.GetOrCreate(core, () => new ViewLabelProperties(core));
