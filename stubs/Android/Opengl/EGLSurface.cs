@@ -1,10 +1,11 @@
 // Stand-in for the Android host API (Mono.Android): an EGL handle (the stand-in's EGL is a fake that succeeds).
-namespace Android.Opengl;
-
-/// <summary>An EGL handle.</summary>
-public sealed class EGLSurface : Java.Lang.Object
+namespace Android.Opengl
 {
-    internal EGLSurface()
+    /// <summary>An EGL handle.</summary>
+    public sealed class EGLSurface : Java.Lang.Object
     {
+        internal EGLSurface()
+        {
+        }
     }
 }

@@ -2,13 +2,14 @@
 using Android.Content;
 using Android.Views;
 
-namespace Android.Opengl;
-
-/// <summary>A view that renders with OpenGL.</summary>
-public class GLSurfaceView : View
+namespace Android.Opengl
 {
-    /// <summary>Creates the view.</summary>
-    public GLSurfaceView(Context context) : base(context)
+    /// <summary>A view that renders with OpenGL.</summary>
+    public class GLSurfaceView : View
     {
+        /// <summary>Creates the view.</summary>
+        public GLSurfaceView(Context context) : base(context)
+        {
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Android host API (Mono.Android): an accessibility event (only named as a type).
-namespace Android.Views.Accessibility;
-
-/// <summary>An accessibility event.</summary>
-public class AccessibilityEvent : Java.Lang.Object
+namespace Android.Views.Accessibility
 {
+    /// <summary>An accessibility event.</summary>
+    public class AccessibilityEvent : Java.Lang.Object
+    {
+    }
 }
