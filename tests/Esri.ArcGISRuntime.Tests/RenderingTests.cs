@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Reflection;
+using Android.Opengl;
 using Android.Views;
 using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Mapping;
@@ -129,6 +130,9 @@ namespace Esri.ArcGISRuntime.Tests
             var view = Create();
 
             WaitForPulse(view);
+            var renderer = typeof(GeoView).GetField("mRenderer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+            var eglSurface = renderer.GetType().GetField("mEglSurface", BindingFlags.NonPublic | BindingFlags.Instance);
+            var oldSurface = (EGLSurface)eglSurface.GetValue(renderer);
 
             Host.Ui(() => view.DetachFromWindow());
             Assert.True(Host.Ui(() => view.CoreGeoView.IsPaused()));
@@ -137,6 +141,11 @@ namespace Esri.ArcGISRuntime.Tests
             Host.Settle(50);
             Host.Ui(() => view.AttachToWindow(400, 300));
             Host.WaitUntil(() => !view.CoreGeoView.IsPaused() && Redraw(view) == DrawStatus.InProgress);
+
+            // The new texture got a new EGL surface and the old one was destroyed.
+            var display = EGL14.EglGetDisplay(EGL14.EglDefaultDisplay);
+            Assert.True(EGL14.EglSwapBuffers(display, (EGLSurface)eglSurface.GetValue(renderer)));
+            Assert.False(EGL14.EglSwapBuffers(display, oldSurface));
         }
 
         [Fact]

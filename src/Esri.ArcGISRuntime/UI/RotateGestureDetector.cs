@@ -84,7 +84,8 @@ namespace Esri.ArcGISRuntime.UI
                 case MotionEventActions.PointerUp:
                 case MotionEventActions.Up:
                 case MotionEventActions.Cancel:
-                    if (_inProgress)
+                    int liftedId = ev.ActionMasked == MotionEventActions.PointerUp ? ev.GetPointerId(ev.ActionIndex) : _firstPointerId;
+                    if (_inProgress && (liftedId == _firstPointerId || liftedId == _secondPointerId))
                     {
                         _inProgress = false;
                         Rotation = 0;

@@ -1,7 +1,7 @@
 // Stand-in for the Android host API (Mono.Android): EGL 1.4, a fake that succeeds (there is no GPU here).
 namespace Android.Opengl
 {
-    /// <summary>EGL 1.4: every call on a real display succeeds and returns non-null handles; nothing is drawn.</summary>
+    /// <summary>EGL 1.4: every call on a real display succeeds and returns non-null handles, but a destroyed surface no longer swaps; nothing is drawn.</summary>
     public static class EGL14
     {
         private static readonly EGLDisplay s_defaultDisplay = new EGLDisplay();
@@ -55,13 +55,22 @@ namespace Android.Opengl
         public static bool EglMakeCurrent(EGLDisplay dpy, EGLSurface draw, EGLSurface read, EGLContext ctx) => IsDisplay(dpy);
 
         /// <summary>Swaps the buffers of a surface.</summary>
-        public static bool EglSwapBuffers(EGLDisplay dpy, EGLSurface surface) => IsDisplay(dpy) && surface != null && surface != EglNoSurface;
+        public static bool EglSwapBuffers(EGLDisplay dpy, EGLSurface surface) => IsDisplay(dpy) && surface != null && surface != EglNoSurface && !surface.IsDestroyed;
 
         /// <summary>Destroys a context.</summary>
         public static bool EglDestroyContext(EGLDisplay dpy, EGLContext ctx) => IsDisplay(dpy);
 
-        /// <summary>Destroys a surface.</summary>
-        public static bool EglDestroySurface(EGLDisplay dpy, EGLSurface surface) => IsDisplay(dpy);
+        /// <summary>Destroys a surface; it can no longer be swapped.</summary>
+        public static bool EglDestroySurface(EGLDisplay dpy, EGLSurface surface)
+        {
+            if (!IsDisplay(dpy) || surface == null)
+            {
+                return false;
+            }
+
+            surface.IsDestroyed = true;
+            return true;
+        }
 
         /// <summary>Releases the thread's EGL state.</summary>
         public static bool EglReleaseThread() => true;

@@ -7,5 +7,8 @@ namespace Android.Opengl
         internal EGLSurface()
         {
         }
+
+        // Set by EGL14.EglDestroySurface.
+        internal bool IsDestroyed { get; set; }
     }
 }

@@ -143,11 +143,13 @@ namespace Esri.ArcGISRuntime.UI.Controls
                         Log.Info(TAG, "RenderingThread - Disposing ended");
 
                         Looper.MyLooper().Quit();
+                        base.Dispose(disposing);
                     }
                 });
             }
 
-            base.Dispose(disposing);
+            if (_fromRestore || mHandler == null)
+                base.Dispose(disposing);
             GC.SuppressFinalize(this);
         }
 
@@ -290,6 +292,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                     }
                     else
                     {
+                        EGL14.EglDestroySurface(mEglDisplay, mEglSurface);
                         mEglSurface = EGL14.EglCreateWindowSurface(mEglDisplay, mConfigs[0],
                             surfaceTexture, surfaceAttribs, 0);
                     }
@@ -351,8 +354,8 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 {
                     Log.Info(TAG, "Releasing surface texture");
 
-                    mSurfaceTexture.Release();
-                    mSurfaceTexture = null;
+                    surface.Release();
+                    System.Threading.Interlocked.CompareExchange(ref mSurfaceTexture, null, surface);
 
                     //Note that at this point we have initialised already, so next available will do just a partial init.
                 });

@@ -131,6 +131,7 @@ namespace Esri.ArcGISRuntime.UI
                             _isScrolling = false;
                             _isLongPress = false;
                             _isManipulating = false;
+                            _gestureOrigin = new PointF(float.NaN, float.NaN);
 
                             OnInteractionCompleted(new PointF(_currentEvent.GetX(), _currentEvent.GetY()), _device);
 

@@ -295,23 +295,27 @@ namespace Esri.ArcGISRuntime.UI.Controls
                     var deltaTimeSeconds = 0.001 * millisecondsSinceLastRepeat;
                     if (pitch != 0 || heading != 0)
                     {
-                        camera = camera.RotateTo(camera.Heading + heading * deltaTimeSeconds, camera.Pitch + pitch * deltaTimeSeconds, camera.Roll);
+                        using (var previous = camera)
+                            camera = camera.RotateTo(camera.Heading + heading * deltaTimeSeconds, camera.Pitch + pitch * deltaTimeSeconds, camera.Roll);
                     }
                     if (moveForward != 0)
                     {
-                        camera = camera.RotateTo(camera.Heading, 90, camera.Roll)
+                        using (var previous = camera)
+                            camera = camera.RotateTo(camera.Heading, 90, camera.Roll)
                                         .MoveForward(camera.Location.Z * (moveForward * deltaTimeSeconds))
                                         .RotateTo(camera.Heading, camera.Pitch, camera.Roll);
                     }
                     if (strafe != 0)
                     {
-                        camera = camera.RotateTo(camera.Heading + 90, 90, camera.Roll)
+                        using (var previous = camera)
+                            camera = camera.RotateTo(camera.Heading + 90, 90, camera.Roll)
                                         .MoveForward(camera.Location.Z * (strafe * deltaTimeSeconds))
                                         .RotateTo(camera.Heading, camera.Pitch, camera.Roll);
                     }
                     if (zoom != 0)
                     {
-                        camera = camera.MoveTo(new CorePoint(camera.Location.X, camera.Location.Y, camera.Location.Z + camera.Location.Z * zoom * deltaTimeSeconds));
+                        using (var previous = camera)
+                            camera = camera.MoveTo(new CorePoint(camera.Location.X, camera.Location.Y, camera.Location.Z + camera.Location.Z * zoom * deltaTimeSeconds));
                     }
                     isRepeatNavigating = true;
                     CoreReference.IsInteracting = true;
