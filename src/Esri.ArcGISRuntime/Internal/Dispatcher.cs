@@ -17,13 +17,13 @@ namespace Esri.ArcGISRuntime.Internal
         /// <summary>
         /// Invoke a Runnable on Android's Main Thread
         /// </summary>
-        /// <param name="a">The action to execute on Android's Main Thread</param>
-        internal static void RunAsyncAction(Action a, bool highPriority = true)
+        /// <param name="action">The action to execute on Android's Main Thread</param>
+        internal static void RunAsyncAction(Action action, bool highPriority = true)
         {
-            _handler.Post(a);
+            _handler.Post(action);
         }
 
-        internal static Task InvokeAsync(Action a)
+        internal static Task InvokeAsync(Action action)
         {
             var tcs = new TaskCompletionSource<bool>();
 
@@ -31,7 +31,7 @@ namespace Esri.ArcGISRuntime.Internal
             {
                 try
                 {
-                    a();
+                    action();
                     tcs.TrySetResult(true);
                 }
                 catch (Exception ex)

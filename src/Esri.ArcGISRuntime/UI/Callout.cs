@@ -32,13 +32,13 @@ namespace Esri.ArcGISRuntime.UI
         private int _contentMaxWidth;
 
         // Private member holding the current location visibility
-        private LocationVisibility _currentVisiblity;
+        private LocationVisibility _currentVisibility;
 
         // Private member signifying whether properties have changed
         // and the callout frame needs to be recalulated and refreshed
         private bool _hasChanged;
 
-        // Private member storing the current position of the anchor in equipment relative coordinates
+        // Private member storing the current position of the anchor in device relative coordinates
         private PointF _currentAnchorPosition = new PointF(0, 0);
 
         private object _thisLock = new object();
@@ -283,19 +283,19 @@ namespace Esri.ArcGISRuntime.UI
         {
             double scale = GeoView.GetScaleFactor();
 
-            int unscaledCornerRadius = (int)System.Math.Round(CalloutStyle.CornerRadius * scale);
-            int unscaledBorderWidth = (int)System.Math.Round(CalloutStyle.BorderWidth * scale);
-            int unscaledLeaderHeight = (int)System.Math.Round(CalloutStyle.LeaderHeight * scale);
+            int scaledCornerRadius = (int)System.Math.Round(CalloutStyle.CornerRadius * scale);
+            int scaledBorderWidth = (int)System.Math.Round(CalloutStyle.BorderWidth * scale);
+            int scaledLeaderHeight = (int)System.Math.Round(CalloutStyle.LeaderHeight * scale);
 
-            int inset = unscaledCornerRadius + unscaledBorderWidth;
+            int inset = scaledCornerRadius + scaledBorderWidth;
 
-            SetPadding(_currentLeaderPosition == CalloutLeaderPosition.Left ? unscaledLeaderHeight + inset : inset,
-                _currentLeaderPosition == CalloutLeaderPosition.Top ? unscaledLeaderHeight + inset : inset,
-                _currentLeaderPosition == CalloutLeaderPosition.Right ? unscaledLeaderHeight + inset : inset,
-                _currentLeaderPosition == CalloutLeaderPosition.Bottom ? unscaledLeaderHeight + inset : inset);
+            SetPadding(_currentLeaderPosition == CalloutLeaderPosition.Left ? scaledLeaderHeight + inset : inset,
+                _currentLeaderPosition == CalloutLeaderPosition.Top ? scaledLeaderHeight + inset : inset,
+                _currentLeaderPosition == CalloutLeaderPosition.Right ? scaledLeaderHeight + inset : inset,
+                _currentLeaderPosition == CalloutLeaderPosition.Bottom ? scaledLeaderHeight + inset : inset);
             // Leave room for the leader around the frame.
-            maxWidth -= 3 * unscaledLeaderHeight;
-            maxHeight -= 3 * unscaledLeaderHeight;
+            maxWidth -= 3 * scaledLeaderHeight;
+            maxHeight -= 3 * scaledLeaderHeight;
             // Adjust width by max width of callout, if specified.
             if (CalloutStyle.MaxWidth > 0 && CalloutStyle.MaxWidth < maxWidth)
             {
@@ -338,36 +338,36 @@ namespace Esri.ArcGISRuntime.UI
 
             double scale = GeoView.GetScaleFactor();
 
-            int unscaledCornerRadius = (int)System.Math.Round(CalloutStyle.CornerRadius * scale);
-            int unscaledCornerSize = unscaledCornerRadius * 2;
-            int unscaledBorderWidth = (int)System.Math.Round(CalloutStyle.BorderWidth * scale);
-            float unscaledHalfBorderWidth = unscaledBorderWidth * .5f;
-            int unscaledLeaderHeight = (int)System.Math.Round(CalloutStyle.LeaderHeight * scale);
-            int unscaledLeaderWidth = (int)System.Math.Round(CalloutStyle.LeaderWidth * scale);
+            int scaledCornerRadius = (int)System.Math.Round(CalloutStyle.CornerRadius * scale);
+            int scaledCornerSize = scaledCornerRadius * 2;
+            int scaledBorderWidth = (int)System.Math.Round(CalloutStyle.BorderWidth * scale);
+            float scaledHalfBorderWidth = scaledBorderWidth * .5f;
+            int scaledLeaderHeight = (int)System.Math.Round(CalloutStyle.LeaderHeight * scale);
+            int scaledLeaderWidth = (int)System.Math.Round(CalloutStyle.LeaderWidth * scale);
 
             int midwayHorizontal = size.Width / 2;
-            float lowerXBound = unscaledHalfBorderWidth;
-            float lowerYBound = unscaledHalfBorderWidth;
-            float upperXBound = size.Width - unscaledHalfBorderWidth;
-            float upperYBound = size.Height - unscaledHalfBorderWidth;
+            float lowerXBound = scaledHalfBorderWidth;
+            float lowerYBound = scaledHalfBorderWidth;
+            float upperXBound = size.Width - scaledHalfBorderWidth;
+            float upperYBound = size.Height - scaledHalfBorderWidth;
 
             switch (_currentLeaderPosition)
             {
                 default:
                     return;
                 case CalloutLeaderPosition.Bottom:
-                    upperYBound -= unscaledLeaderHeight;
+                    upperYBound -= scaledLeaderHeight;
                     goto case CalloutLeaderPosition.None;
                 case CalloutLeaderPosition.Right:
                     midwayHorizontal = size.Height / 2;
-                    upperXBound -= unscaledLeaderHeight;
+                    upperXBound -= scaledLeaderHeight;
                     goto case CalloutLeaderPosition.None;
                 case CalloutLeaderPosition.Top:
-                    lowerYBound += unscaledLeaderHeight;
+                    lowerYBound += scaledLeaderHeight;
                     goto case CalloutLeaderPosition.None;
                 case CalloutLeaderPosition.Left:
                     midwayHorizontal = size.Height / 2;
-                    lowerXBound += unscaledLeaderHeight;
+                    lowerXBound += scaledLeaderHeight;
                     goto case CalloutLeaderPosition.None;
                 case CalloutLeaderPosition.BottomLeft:
                 case CalloutLeaderPosition.TopLeft:
@@ -378,7 +378,7 @@ namespace Esri.ArcGISRuntime.UI
 
                     var path = new Path();
 
-                    path.MoveTo(lowerXBound, lowerYBound + unscaledCornerRadius);
+                    path.MoveTo(lowerXBound, lowerYBound + scaledCornerRadius);
 
                     /*
                      * Path.ArcTo must happen on a roundrect or oval.
@@ -392,54 +392,54 @@ namespace Esri.ArcGISRuntime.UI
                      */
 
                     // Top left
-                    path.ArcTo(new RectF(lowerXBound, lowerYBound, lowerXBound + unscaledCornerSize, lowerYBound + unscaledCornerSize), 180f, 90);
+                    path.ArcTo(new RectF(lowerXBound, lowerYBound, lowerXBound + scaledCornerSize, lowerYBound + scaledCornerSize), 180f, 90);
 
                     // Leader At Top
                     if (_currentLeaderPosition == CalloutLeaderPosition.Top)
                     {
-                        _currentAnchorPosition = new PointF(midwayHorizontal, lowerYBound - unscaledLeaderHeight + unscaledHalfBorderWidth);
-                        path.LineTo(midwayHorizontal - (unscaledLeaderWidth * .5f), lowerYBound);
-                        path.LineTo(midwayHorizontal, lowerYBound - unscaledLeaderHeight + unscaledHalfBorderWidth);
-                        path.LineTo(midwayHorizontal + (unscaledLeaderWidth * .5f), lowerYBound);
+                        _currentAnchorPosition = new PointF(midwayHorizontal, lowerYBound - scaledLeaderHeight + scaledHalfBorderWidth);
+                        path.LineTo(midwayHorizontal - (scaledLeaderWidth * .5f), lowerYBound);
+                        path.LineTo(midwayHorizontal, lowerYBound - scaledLeaderHeight + scaledHalfBorderWidth);
+                        path.LineTo(midwayHorizontal + (scaledLeaderWidth * .5f), lowerYBound);
                     }
 
                     // Top right
-                    path.LineTo(upperXBound - unscaledCornerRadius, lowerYBound);
-                    path.ArcTo(new RectF(upperXBound - unscaledCornerSize, lowerYBound, upperXBound, lowerYBound + unscaledCornerSize), 270, 90);
+                    path.LineTo(upperXBound - scaledCornerRadius, lowerYBound);
+                    path.ArcTo(new RectF(upperXBound - scaledCornerSize, lowerYBound, upperXBound, lowerYBound + scaledCornerSize), 270, 90);
 
                     // Leader At Right
                     if (_currentLeaderPosition == CalloutLeaderPosition.Right)
                     {
-                        _currentAnchorPosition = new PointF(upperXBound + unscaledLeaderHeight - unscaledHalfBorderWidth, midwayHorizontal);
-                        path.LineTo(upperXBound, midwayHorizontal - (unscaledLeaderWidth * .5f));
-                        path.LineTo(upperXBound + unscaledLeaderHeight - unscaledHalfBorderWidth, midwayHorizontal);
-                        path.LineTo(upperXBound, midwayHorizontal + (unscaledLeaderWidth * .5f));
+                        _currentAnchorPosition = new PointF(upperXBound + scaledLeaderHeight - scaledHalfBorderWidth, midwayHorizontal);
+                        path.LineTo(upperXBound, midwayHorizontal - (scaledLeaderWidth * .5f));
+                        path.LineTo(upperXBound + scaledLeaderHeight - scaledHalfBorderWidth, midwayHorizontal);
+                        path.LineTo(upperXBound, midwayHorizontal + (scaledLeaderWidth * .5f));
                     }
 
                     // Bottom right
-                    path.LineTo(upperXBound, upperYBound - unscaledCornerRadius);
-                    path.ArcTo(new RectF(upperXBound - unscaledCornerSize, upperYBound - unscaledCornerSize, upperXBound, upperYBound), 0, 90);
+                    path.LineTo(upperXBound, upperYBound - scaledCornerRadius);
+                    path.ArcTo(new RectF(upperXBound - scaledCornerSize, upperYBound - scaledCornerSize, upperXBound, upperYBound), 0, 90);
 
                     // Leader At Bottom
                     if (_currentLeaderPosition == CalloutLeaderPosition.Bottom)
                     {
-                        _currentAnchorPosition = new PointF(midwayHorizontal, upperYBound + unscaledLeaderHeight - unscaledHalfBorderWidth);
-                        path.LineTo(midwayHorizontal + (unscaledLeaderWidth * .5f), upperYBound);
-                        path.LineTo(midwayHorizontal, upperYBound + unscaledLeaderHeight - unscaledHalfBorderWidth);
-                        path.LineTo(midwayHorizontal - (unscaledLeaderWidth * .5f), upperYBound);
+                        _currentAnchorPosition = new PointF(midwayHorizontal, upperYBound + scaledLeaderHeight - scaledHalfBorderWidth);
+                        path.LineTo(midwayHorizontal + (scaledLeaderWidth * .5f), upperYBound);
+                        path.LineTo(midwayHorizontal, upperYBound + scaledLeaderHeight - scaledHalfBorderWidth);
+                        path.LineTo(midwayHorizontal - (scaledLeaderWidth * .5f), upperYBound);
                     }
 
                     // Bottom left
-                    path.LineTo(lowerXBound + unscaledCornerRadius, upperYBound);
-                    path.ArcTo(new RectF(lowerXBound, upperYBound - unscaledCornerSize, lowerXBound + unscaledCornerSize, upperYBound), 90, 90);
+                    path.LineTo(lowerXBound + scaledCornerRadius, upperYBound);
+                    path.ArcTo(new RectF(lowerXBound, upperYBound - scaledCornerSize, lowerXBound + scaledCornerSize, upperYBound), 90, 90);
 
                     // Leader At left
                     if (_currentLeaderPosition == CalloutLeaderPosition.Left)
                     {
-                        _currentAnchorPosition = new PointF(lowerXBound - unscaledLeaderHeight + unscaledHalfBorderWidth, midwayHorizontal);
-                        path.LineTo(lowerXBound, midwayHorizontal + (unscaledLeaderWidth * .5f));
-                        path.LineTo(lowerXBound - unscaledLeaderHeight + unscaledHalfBorderWidth, midwayHorizontal);
-                        path.LineTo(lowerXBound, midwayHorizontal - (unscaledLeaderWidth * .5f));
+                        _currentAnchorPosition = new PointF(lowerXBound - scaledLeaderHeight + scaledHalfBorderWidth, midwayHorizontal);
+                        path.LineTo(lowerXBound, midwayHorizontal + (scaledLeaderWidth * .5f));
+                        path.LineTo(lowerXBound - scaledLeaderHeight + scaledHalfBorderWidth, midwayHorizontal);
+                        path.LineTo(lowerXBound, midwayHorizontal - (scaledLeaderWidth * .5f));
                     }
 
                     // Anchor arcs and callout shape
@@ -451,7 +451,7 @@ namespace Esri.ArcGISRuntime.UI
 
                     Color frameFillColor = CalloutStyle.BackgroundColor;
                     Color lineColor = CalloutStyle.BorderColor;
-                    Background = new CalloutFrameDrawable(pathShape, Android.Graphics.Color.Argb(frameFillColor.A, frameFillColor.R, frameFillColor.G, frameFillColor.B), Android.Graphics.Color.Argb(lineColor.A, lineColor.R, lineColor.G, lineColor.B), unscaledBorderWidth);
+                    Background = new CalloutFrameDrawable(pathShape, Android.Graphics.Color.Argb(frameFillColor.A, frameFillColor.R, frameFillColor.G, frameFillColor.B), Android.Graphics.Color.Argb(lineColor.A, lineColor.R, lineColor.G, lineColor.B), scaledBorderWidth);
                     break;
             }
         }
@@ -503,7 +503,7 @@ namespace Esri.ArcGISRuntime.UI
 
             Visibility = ViewStates.Visible;
 
-            if (_currentVisiblity != visibility)
+            if (_currentVisibility != visibility)
             {
                 if (visibility == LocationVisibility.PartiallyVisible)
                 {
@@ -514,7 +514,7 @@ namespace Esri.ArcGISRuntime.UI
                     Background?.SetAlpha(CalloutStyle.BackgroundColor.A);
                 }
 
-                _currentVisiblity = visibility;
+                _currentVisibility = visibility;
             }
         }
 

@@ -54,7 +54,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             // Flags
             var hasIcon = CalloutDefinition.Icon != null;
             var hasTitleAndDesc = !String.IsNullOrWhiteSpace(CalloutDefinition.Text) || !String.IsNullOrWhiteSpace(CalloutDefinition.DetailText);
-            var hashButton = CalloutDefinition.ButtonImage != null;
+            var hasButton = CalloutDefinition.ButtonImage != null;
 
             // Root horizontal linear layout (-2 WRAP_CONTENT, -1 MATCH_PARENT, 0 UNSPECIFIED)
             int maxCalloutWidth = LayoutParams.WrapContent;
@@ -80,7 +80,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             {
                 iconImageView.Visibility = ViewStates.Visible;
                 iconImageView.SetBackgroundColor(Android.Graphics.Color.Transparent);
-                if (hasTitleAndDesc || hashButton)
+                if (hasTitleAndDesc || hasButton)
                 {
                     iconImageView.SetPadding(0, 0, ToScaledIntValue(6), 0); //right-padding
                 }
@@ -161,7 +161,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             AddView(titleDescriptionLayout);
 
             // Button
-            if (hashButton)
+            if (hasButton)
             {
 
                 // Create the Button ImageView

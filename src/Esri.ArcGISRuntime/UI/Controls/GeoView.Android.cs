@@ -935,17 +935,17 @@ namespace Esri.ArcGISRuntime.UI.Controls
 
         void RuntimeCoreNet.GeneratedWrappers.ICoreCallback_GeoView_DrawStatusChanged.DrawStatusChanged(Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers.CoreDrawStatus status)
         {
-            void redraw()
+            void raiseDrawStatusChanged()
             {
-                RuntimeCoreNet.GeneratedWrappers.CoreDrawStatus ds = _coreReference.DrawStatus;
-                if (ds != _lastDrawStatus)
+                RuntimeCoreNet.GeneratedWrappers.CoreDrawStatus drawStatus = _coreReference.DrawStatus;
+                if (drawStatus != _lastDrawStatus)
                 {
-                    _lastDrawStatus = ds;
+                    _lastDrawStatus = drawStatus;
                     _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DrawStatus)));
-                    DrawStatusChanged?.Invoke(this, new Esri.ArcGISRuntime.UI.DrawStatusChangedEventArgs(ds));
+                    DrawStatusChanged?.Invoke(this, new Esri.ArcGISRuntime.UI.DrawStatusChangedEventArgs(drawStatus));
                 }
             }
-            RunOnDispatcher(redraw);
+            RunOnDispatcher(raiseDrawStatusChanged);
         }
 
         /// <summary>
@@ -1093,30 +1093,30 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 geometry = GeometryEngine.Project(geometry, tapLocation.SpatialReference);
             }
 
-            MapPoint callloutPoint = null;
+            MapPoint calloutPoint = null;
             if (geometry is MapPoint pt)
             {
-                callloutPoint = pt;
+                calloutPoint = pt;
             }
             else
             {
                 if (geometry is Polygon || geometry is Envelope)
                 {
-                    callloutPoint = GeometryEngine.Within(tapLocation, geometry)
+                    calloutPoint = GeometryEngine.Within(tapLocation, geometry)
                         ? tapLocation
                         : GeometryEngine.NearestCoordinate(geometry, tapLocation)?.Coordinate;
                 }
                 else if (geometry is Multipoint)
                 {
-                    callloutPoint = GeometryEngine.NearestVertex(geometry, tapLocation)?.Coordinate;
+                    calloutPoint = GeometryEngine.NearestVertex(geometry, tapLocation)?.Coordinate;
                 }
                 else if (geometry is Polyline)
                 {
-                    callloutPoint = GeometryEngine.NearestCoordinate(geometry, tapLocation)?.Coordinate;
+                    calloutPoint = GeometryEngine.NearestCoordinate(geometry, tapLocation)?.Coordinate;
                 }
             }
 
-            if (callloutPoint == null)
+            if (calloutPoint == null)
                 return;
 
             if (definition.Icon == null)
@@ -1139,7 +1139,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 }
             }
 
-            ShowCalloutAt(callloutPoint, definition);
+            ShowCalloutAt(calloutPoint, definition);
         }
 
         /// <summary>

@@ -63,8 +63,8 @@ namespace Esri.ArcGISRuntime.UI.Controls
             activityManager.GetMemoryInfo(memoryInfo);
 
             // determine max global memory available per app
-            const long BytesToMegabytesMultiplier = 1048576;
-            var globalMemoryAvailable = activityManager.LargeMemoryClass*BytesToMegabytesMultiplier; // large memory class is reported in MB
+            const long BytesPerMegabyte = 1048576;
+            var globalMemoryAvailable = activityManager.LargeMemoryClass*BytesPerMegabyte; // large memory class is reported in MB
 
             // determine max memory used by the device
             var deviceMemoryAvailable = (long) (MaxMemoryFactor*memoryInfo.TotalMem);
@@ -335,7 +335,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             if (SpatialReference == null)
                 return false;
 
-            const bool startTracking = true;
+            const bool handled = true;
             var isRepeatableKey = s_ContinuousKeys.Contains(keyName);
             if (isRepeatableKey && isRepeatNavigating)
             {
@@ -345,7 +345,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                     isRepeatNavigating = false;
                     CoreReference.IsInteracting = false;
                 }
-                return startTracking;
+                return handled;
             }
             return base.OnGeoViewKeyUp(keyName);
         }
@@ -505,7 +505,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 if (device.PointerCount > 1)
                 {
                     // Check the manipulation type and get out if no action is performed.
-                    GetCurrentMultitouchManipulationType(origin, translateX, translateY, scale, rotation);
+                    UpdateCurrentMultitouchManipulationType(origin, translateX, translateY, scale, rotation);
                     if (_currentMultitouchType == MultitouchManipulationType.None)
                         return false;
 
@@ -563,9 +563,9 @@ namespace Esri.ArcGISRuntime.UI.Controls
 
                         case DeviceIndependentPointingDevice.Button.Right:
                             // Convert drag pixels into percentage of rotation.
-                            const double degreeMutliplierHorizontal = 360.0 / 2000.0;
-                            const double degreeMutliplierVertical = 180.0 / 1500.0;
-                            CoreReference.InteractionUpdateRotateAroundOrigin(-translateX * degreeMutliplierHorizontal, -translateY * degreeMutliplierVertical);
+                            const double degreeMultiplierHorizontal = 360.0 / 2000.0;
+                            const double degreeMultiplierVertical = 180.0 / 1500.0;
+                            CoreReference.InteractionUpdateRotateAroundOrigin(-translateX * degreeMultiplierHorizontal, -translateY * degreeMultiplierVertical);
                             break;
 
                         default:
@@ -579,7 +579,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
 
         // update _currentMultitouchType:
 
-        private void GetCurrentMultitouchManipulationType(PointF screenLocation, double translateX, double translateY, double scale, double rotation)
+        private void UpdateCurrentMultitouchManipulationType(PointF screenLocation, double translateX, double translateY, double scale, double rotation)
         {
             // Don't change the manipulation if one has already been determined.
             if (_currentMultitouchType != MultitouchManipulationType.None)
