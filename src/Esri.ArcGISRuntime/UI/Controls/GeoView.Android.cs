@@ -132,7 +132,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             mRenderer = new RenderingThread(this);
 
             // Wire up the renderer to the texture view for SurfaceTextureAvailable events
-            mTextureView.SurfaceTextureListener = (TextureView.ISurfaceTextureListener)mRenderer;
+            mTextureView.SurfaceTextureListener = mRenderer;
 
             base.AddView(mTextureView, 0, new ViewGroup.LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent));
 
@@ -260,7 +260,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             // Allow multi-line attribution when tapped
             _esriAttributionTextView.Click += (s, e) =>
             {
-                _esriAttributionTextView.SetSingleLine(!(_esriAttributionTextView.LineCount == 1));
+                _esriAttributionTextView.SetSingleLine(_esriAttributionTextView.LineCount != 1);
             };
             layout.AddView(_esriAttributionTextView);
 
@@ -1005,14 +1005,14 @@ namespace Esri.ArcGISRuntime.UI.Controls
         #region ICoreCallback_GeoView_ViewpointChanged
         void RuntimeCoreNet.GeneratedWrappers.ICoreCallback_GeoView_ViewpointChanged.ViewpointChanged()
         {
-            RunOnDispatcher(new Action(OnRaiseViewpointChanged));
+            RunOnDispatcher(OnRaiseViewpointChanged);
         }
         #endregion ICoreCallback_GeoView_ViewpointChanged
 
         #region ICoreCallback_GeoView_AttributionChanged
         void RuntimeCoreNet.GeneratedWrappers.ICoreCallback_GeoView_AttributionChanged.AttributionChanged()
         {
-            RunOnDispatcher(new Action(UpdateAttributionText));
+            RunOnDispatcher(UpdateAttributionText);
             OnPropertyChanged(nameof(AttributionText));
         }
         #endregion ICoreCallback_GeoView_AttributionChanged
@@ -1306,10 +1306,10 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 throw new ArgumentNullException(nameof(viewpoint));
             }
 
-            return SetViewpoint_Internal(new System.Func<Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers.CoreTask>(() =>
+            return SetViewpoint_Internal(() =>
             {
                 return _coreReference.SetViewpointAsync(viewpoint.CoreViewpoint);
-            }));
+            });
         }
 
         /// <summary>
@@ -1325,10 +1325,10 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 throw new ArgumentNullException(nameof(viewpoint));
             }
 
-            return SetViewpoint_Internal(new System.Func<Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers.CoreTask>(() =>
+            return SetViewpoint_Internal(() =>
             {
                 return _coreReference.SetViewpointAsync(viewpoint.CoreViewpoint, (float)duration.TotalSeconds);
-            }));
+            });
         }
 
         /// <summary>
@@ -1342,10 +1342,10 @@ namespace Esri.ArcGISRuntime.UI.Controls
             {
                 throw new ArgumentNullException(nameof(bookmark));
             }
-            return SetViewpoint_Internal(new System.Func<Esri.ArcGISRuntime.RuntimeCoreNet.GeneratedWrappers.CoreTask>(() =>
+            return SetViewpoint_Internal(() =>
             {
                 return _coreReference.SetBookmarkAsync(bookmark.CoreBookmark);
-            }));
+            });
         }
 
         #endregion //Viewpoint
@@ -1710,7 +1710,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 GeoViewTapped?.Invoke(this, eventArgs);
                 if (!eventArgs.Handled)
                 {
-                    _geoViewTapped?.Invoke(this, (IGeoViewInputEventArgs)eventArgs);
+                    _geoViewTapped?.Invoke(this, eventArgs);
                 }
                 return eventArgs.Handled;
             }
@@ -1726,7 +1726,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 GeoViewDoubleTapped?.Invoke(this, eventArgs);
                 if (!eventArgs.Handled)
                 {
-                    _geoViewDoubleTapped?.Invoke(this, (IGeoViewInputEventArgs)eventArgs);
+                    _geoViewDoubleTapped?.Invoke(this, eventArgs);
                 }
                 return eventArgs.Handled;
             }
@@ -1829,7 +1829,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             DragCompleted?.Invoke(this, eventArgs);
             if (!eventArgs.Handled)
             {
-                _geoViewDragCompleted?.Invoke(this, (IGeoViewInputEventArgs)eventArgs);
+                _geoViewDragCompleted?.Invoke(this, eventArgs);
             }
         }
 
@@ -2272,9 +2272,8 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 return;
             }
 
-            var displayScale = 1.0;
-            var pixelWidth = (int)(width * displayScale);
-            var pixelHeight = (int)(height * displayScale);
+            var pixelWidth = (int)width;
+            var pixelHeight = (int)height;
 
             // ...then check whether the core view is already at the new size.
             var coreSize = GetCoreViewSize();

@@ -497,7 +497,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
 			// all up/downs for all events performs better on low end devices.
 			isRepeat |= isRepeatNavigating;
 
-			double zoomFactor = 1.0f;
+			double zoomFactor = 1.0;
 			double translateX = 0, translateY = 0;
 			bool isContinuousNavigationCheck = false; // Allows evaluating of all the keys, and not exit early if a key isn't part of navigation.
 			// check zoom
@@ -548,13 +548,13 @@ namespace Esri.ArcGISRuntime.UI.Controls
 					// translate
 					if (translateX != 0 || translateY != 0)
 					{
-						var distanceFactor = 1.0f * ContinuousTranslateSpeed / 1000.0f * milliseconds;
+						var distanceFactor = ContinuousTranslateSpeed / 1000.0 * milliseconds;
 						CoreReference.InteractionDrag(translateX * distanceFactor, translateY * distanceFactor);
 					}
 					// zoom
-					if (zoomFactor != 1.0f)
+					if (zoomFactor != 1.0)
 					{
-						var zoomDivisionFactor = 1.0f + zoomFactor / 1000.0 * milliseconds;
+						var zoomDivisionFactor = 1.0 + zoomFactor / 1000.0 * milliseconds;
 						CoreReference.InteractionZoomToScale(zoomDivisionFactor * CoreReference.Scale, GetCenterOfView());
 					}
 

@@ -339,7 +339,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             var isRepeatableKey = s_ContinuousKeys.Contains(keyName);
             if (isRepeatableKey && isRepeatNavigating)
             {
-                var noKeysPressed = !s_ContinuousKeys.Where<string>(s => DeviceInteractionHandler.IsKeyPressed(s)).Any();
+                var noKeysPressed = !s_ContinuousKeys.Where(s => DeviceInteractionHandler.IsKeyPressed(s)).Any();
                 if (noKeysPressed && isRepeatNavigating)
                 {
                     isRepeatNavigating = false;
@@ -596,7 +596,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             // Threshold to ignore mode change due to small amounts of drag during a pinch.
             // Scaled by the display scale factor.
             var panZoomThreshold = 25.0;
-            panZoomThreshold *= (float)GeoView.GetScaleFactor();
+            panZoomThreshold *= GeoView.GetScaleFactor();
 
             if (Math.Abs(_cumulativeZoomFactor) > zoomFactorChangeThreshold || Math.Abs(_cumulativeRotation) > rotationChangeThreshold)
             {
@@ -1086,8 +1086,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 // Scale relative to the default DPI value (96)
                 float dpiScale = GeoView.GetInitialDpi()/96.0f;
                 CorePulseThread pulseThread = new CorePulseThread();
-                var coreSceneView = new CoreSceneView(width, height, dpiScale, pulseThread);
-                return coreSceneView;
+                return new CoreSceneView(width, height, dpiScale, pulseThread);
             }
         }
 
@@ -1146,8 +1145,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
                 return null;
             }
 
-            Layer layer = scene.AllLayers.FirstOrDefault(l => l.CoreLayer.InstanceId == coreLayer.InstanceId);
-            return layer;
+            return scene.AllLayers.FirstOrDefault(l => l.CoreLayer.InstanceId == coreLayer.InstanceId);
         }
     }
 }
