@@ -2275,7 +2275,7 @@ namespace Esri.ArcGISRuntime.UI.Controls
             var pixelWidth = (int)width;
             var pixelHeight = (int)height;
 
-            // ...then check whether the core view is already at the new size.
+            // Check whether the core view is already at the new size.
             var coreSize = GetCoreViewSize();
             if (coreSize == System.Drawing.Size.Empty || pixelWidth != coreSize.Width || pixelHeight != coreSize.Height)
             {
